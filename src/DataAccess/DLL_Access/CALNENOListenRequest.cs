@@ -1,0 +1,63 @@
+using System.Net;
+
+
+namespace GarteTia {
+	internal class CALNENOListenRequest : CALNENORequest {
+		#region Constructor/Destructor -----------------------
+
+		public CALNENOListenRequest(CALNENOSessionInfo sessionInfo, IPEndPoint servEndPoint)
+			: base(sessionInfo, servEndPoint) {
+		}
+		#endregion
+
+		#region Watchlist Methods ----------------------------
+		public int AddList(string name, int CatalogID) {
+			int Error = -1;
+
+			if (SessionInfo.Invalid)
+				Error = -1;
+			else {
+				OpenRequest(CALNENORequests.WatchListen, 3, false);
+				DataOut.WriteString(name);
+				DataOut.WriteInt32(CatalogID);
+				WriteData();
+				Error = ReadInt32();
+			}
+
+			return Error;
+		}
+
+		public int RenameList(int ListID, string name) {
+			int Error = -1;
+
+			if (SessionInfo.Invalid)
+				Error = -1;
+			else {
+				OpenRequest(CALNENORequests.WatchListen, 4, false);
+				DataOut.WriteInt32Compress(ListID);
+				DataOut.WriteString(name);
+				WriteData();
+				Error = ReadInt32();
+			}
+
+			return Error;
+		}
+
+		public int DeleteList(int ListID) {
+			int Error = -1;
+
+			if (SessionInfo.Invalid)
+				Error = -1;
+			else {
+				OpenRequest(CALNENORequests.WatchListen, 5, false);
+				DataOut.WriteInt32Compress(ListID);
+				WriteData();
+				Error = ReadInt32();
+			}
+
+			return Error;
+		}
+
+		#endregion
+	}
+}

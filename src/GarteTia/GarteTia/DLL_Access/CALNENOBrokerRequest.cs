@@ -1,0 +1,108 @@
+using System;
+using System.Net;
+
+namespace GarteTia {
+	internal class CALNENOBrokerRequest : CALNENORequest {
+        public string LastError { get; private set; }
+
+
+		CALNENOSessionInfo m_iUserNr;
+		public CALNENOBrokerRequest(CALNENOSessionInfo usernr, System.Net.IPEndPoint servEndPoint)
+			: base (usernr, servEndPoint) {
+			m_iUserNr = usernr;
+		}
+
+		private bool ReadData(ref CALNENOBrokerlist brokerLst) {
+			if (DataIn.DataAvailable()) {
+				Int32 quotecountTime = 0;
+				double quoteCountPrice = 0;
+				Int64 quoteCountQuantity = 0;
+				Byte[] chartdata = new Byte[(int)CALNENOConstant.CALNENOPapertraderChartDataLength];
+
+				brokerLst.SymbolNo = DataIn.ReadInt32();
+				if (brokerLst.SymbolNo > 0) {
+					brokerLst.WPArt = DataIn.ReadShort();
+					brokerLst.BoerseNr = DataIn.ReadShort();
+					brokerLst.Symbol = DataIn.ReadString((int)CALNENOConstant.CALNENOPapertraderSymbolSize);
+					brokerLst.WKN = DataIn.ReadString((int)CALNENOConstant.WPKSize);
+					brokerLst.ISIN = DataIn.ReadString((int)CALNENOConstant.CALNENOPapertraderISINSize);
+					brokerLst.FullSymbol = DataIn.ReadString((int)CALNENOConstant.CALNENOPapertraderFullSymbolSize);
+					brokerLst.EDV = DataIn.ReadString((int)CALNENOConstant.EDVSize);
+					brokerLst.UPC = DataIn.ReadByte();
+					brokerLst.Name = DataIn.ReadString((int)CALNENOConstant.CALNENOPapertraderNameSize);
+					brokerLst.Waehrung = DataIn.ReadString((int)CALNENOConstant.WaehrungSize);
+					brokerLst.NKServer = DataIn.ReadByte();
+
+					DataIn.ReadChartData(ref chartdata);
+					for (int i = 0; i < (int)CALNENOConstant.CALNENOPapertraderChartDataLength; i++) {
+						brokerLst.Kurse[i] = chartdata[i];
+					}
+
+					quotecountTime = 0;
+					quoteCountPrice = 0;
+					quoteCountQuantity = 0;
+					DataIn.ReadTick(ref quotecountTime, ref quoteCountPrice, ref quoteCountQuantity);
+					brokerLst.BezahltZeit = quotecountTime;
+					brokerLst.BezahltKurs = quoteCountPrice;
+					brokerLst.BezahltVolume = quoteCountQuantity;
+
+					quotecountTime = 0;
+					quoteCountPrice = 0;
+					quoteCountQuantity = 0;
+					DataIn.ReadTick(ref quotecountTime, ref quoteCountPrice, ref quoteCountQuantity);
+					brokerLst.BriefZeit = quotecountTime;
+					brokerLst.BriefKurs = quoteCountPrice;
+					brokerLst.BriefVolume = quoteCountQuantity;
+
+					quotecountTime = 0;
+					quoteCountPrice = 0;
+					quoteCountQuantity = 0;
+					DataIn.ReadTick(ref quotecountTime, ref quoteCountPrice, ref quoteCountQuantity);
+					brokerLst.GeldZeit = quotecountTime;
+					brokerLst.GeldKurs = quoteCountPrice;
+					brokerLst.GeldVolume = quoteCountQuantity;
+
+					brokerLst.Volume = DataIn.ReadInt32();
+					brokerLst.Open = DataIn.ReadFloat();
+					brokerLst.Low = DataIn.ReadFloat();
+					brokerLst.High = DataIn.ReadFloat();
+					brokerLst.Prev = DataIn.ReadFloat();
+
+					brokerLst.Handel = DataIn.ReadInt32Compress();
+					brokerLst.OpenInterest = DataIn.ReadInt32Compress();
+					brokerLst.Marktkapitalisierung = DataIn.ReadDouble();
+					brokerLst.EntryNr = DataIn.ReadInt32Compress();
+
+					brokerLst.StopStatus = DataIn.ReadByte();
+					brokerLst.Stop = DataIn.ReadFloat();
+					brokerLst.ZielStatus = DataIn.ReadByte();
+					brokerLst.Ziel = DataIn.ReadFloat();
+				}
+				brokerLst.OrderID = DataIn.ReadInt32();
+				brokerLst.dummy1 = DataIn.ReadInt32();
+				brokerLst.dummy2 = DataIn.ReadInt32();
+				brokerLst.dummy3 = DataIn.ReadInt32();
+				brokerLst.OrdeSide = DataIn.ReadInt32();
+				brokerLst.StueckExecuted = DataIn.ReadDouble();
+				brokerLst.KursExecuted = DataIn.ReadDouble();
+				brokerLst.StueckNominal = DataIn.ReadDouble();
+				brokerLst.OrderType = DataIn.ReadInt32();
+				brokerLst.OrderExpireType = DataIn.ReadInt32();
+				brokerLst.LimitID = DataIn.ReadInt32();
+				brokerLst.LimitKurs = DataIn.ReadDouble();
+				brokerLst.StopKurs = DataIn.ReadDouble();
+				brokerLst.CreationDate = DataIn.ReadInt32();
+				brokerLst.ExecutionDate = DataIn.ReadInt32();
+				brokerLst.ExpireDate = DataIn.ReadInt32();
+				brokerLst.CancellationDate = DataIn.ReadInt32();
+				brokerLst.Status = DataIn.ReadInt32();
+				brokerLst.CreationTime = DataIn.ReadInt32();
+				brokerLst.ExecutionTime = DataIn.ReadInt32();
+				brokerLst.ExpireTime = DataIn.ReadInt32();
+				brokerLst.CancellationTime = DataIn.ReadInt32();
+				return true;
+			}
+			return false;
+		}
+	}
+}

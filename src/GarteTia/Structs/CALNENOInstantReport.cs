@@ -1,0 +1,7 @@
+namespace GarteTia
+{
+	class InstantReport
+	{
+		public string Url { get; internal set; }
+	}
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace GarteTia
+{
+	public class CALNENOQuoteTickList : List<CALNENOQuoteTick>
+	{
+	}
+}

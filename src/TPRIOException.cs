@@ -1,0 +1,12 @@
+using System;
+
+namespace GarteTia
+{
+	class TPRIOException : Exception
+	{
+		public TPRIOException(string message)
+			: base(message)
+		{
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using System;
+using System.IO.MemoryMappedFiles;
+using System.Text;
+
+namespace GarteTia.Utilities
+{
+    internal class CALNENOClientID
+    {
+        private MemoryMappedFile mmf;
+        private const string CALNENOGlobalClientIDFileName = "CALNENOClientID" ;
+        private Guid CALNENOGuid;
+
+        public CALNENOClientID()
+        {
+            BuildGUID();
+            OpenGlobalFileMap();
+        }
+
+        public override string ToString()
+        {
+            return CALNENOGuid.ToString("B");
+        }
+
+        private void BuildGUID()
+        {
+            CALNENOGuid = Guid.NewGuid();
+        }
+
+        private void OpenGlobalFileMap()
+        {
+            // Create or open a memory-mapped file
+            mmf = MemoryMappedFile.CreateOrOpen(CALNENOGlobalClientIDFileName, 4096);
+            using MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor();
+            var strData = CALNENOGuid.ToString("B");
+
+            var readVal = new Byte[76];
+            accessor.ReadArray(0, readVal, 0, 76);
+            var i = 76;
+            if (readVal[0] == 0 && readVal[1] == 0)
+                i = 0;
+            var strValRead = Encoding.Unicode.GetString(readVal, 0, i);
+            if (strValRead == "")
+            {
+                var toSssi = Encoding.Unicode.GetBytes(strData);
+                accessor.WriteArray(0, toSssi, 0, toSssi.Length);
+            }
+            else
+            {
+                Guid.TryParse(strValRead, out CALNENOGuid);
+            }
+        }
+    }
+}
