@@ -54,7 +54,7 @@ namespace GarteTia
 
 			try
 			{
-				IPHostEntry host = Dns.GetHostEntry(FirstServerName);
+				IPHostEntry host = Dns.GetHostEntry(Environment.GetEnvironmentVariable("CALNENO_SERVER") ?? FirstServerName);
 				if (host != null && host.AddressList != null && host.AddressList.Length > 0)
 				{
 					foreach (IPAddress hAdd in host.AddressList)

@@ -64,6 +64,7 @@ public enum CALNENOSearchTypes : byte
     MMQuoteId = 8,
     QuickSuggestion = 9,
     Symbol_Equal = 11,
+    WPKMultiSearch = 12,
     SucheSymbolKuerzel = 15,
     Derivates = 35,
     DayVolumenGroesser0 = 37
@@ -576,6 +577,40 @@ public enum CALNENOTypeOfOrderliste
     TYPE_OF_ORDERLISTE_OFFENEORDERLISTE = 3,
     TYPE_OF_ORDERLISTE_INTERESSENLISTE = 4, // Broker Liste
     TYPE_OF_ORDERLISTE_KONTOINFO = 5 // KontoInfo list
+}
+
+/// <summary>
+///     Security type ids of the symbol search
+/// </summary>
+internal enum TPRWKNTypes : long
+{
+    Optionsschein = CALNENOSecurityType.CALNENOWertpapierArt.Optionsscheine,
+    Bonuszertifikat = CALNENOSecurityType.CALNENOWertpapierArt.BonusZertifikat,
+    Stop = 101,
+    ANCHOR_CW_CALL = 102,
+    ANCHOR_CW_PUT = 103,
+    CH_CALL_WARRANT = 104,
+    CH_PUT_WARRANT = 105,
+    Faktor = 106,
+    MINI_CALL_CW = 107,
+    MINI_PUT_CW = 108,
+    ANCHOR_CW_PUT_2 = 109,
+    ANCHOR_CW_CALL_2 = 110,
+    Inline_Warrant = 111
+}
+
+/// <summary>
+///     Flags of a watch list
+/// </summary>
+[Flags]
+internal enum WatchListFlags : uint
+{
+    CALNENO_LISTEN_FLAG_SHOW_IN_TREE_VIEW = 1,
+    CALNENO_LISTEN_FLAG_TPW_16 = 2
+}
+
+public interface ITPRExchange
+{
 }
 
 #endregion Quote details

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Timers;
 using System.Collections.Generic;
 using GarteTia.Utilities;
-using GarteTia.Extensions;
 
 namespace GarteTia
 {

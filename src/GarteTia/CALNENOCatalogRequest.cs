@@ -51,7 +51,7 @@ namespace GarteTia
             GroupStructureWasSuccessfull = false;
             CatalogueFolderWereSuccessfull = false;
 
-            OpenRequest(CALNENORequests.Catalog, SubOperation: (byte)CALNENOCatalogRequestSubtypes.CatalogTree);
+            OpenRequest(CALNENORequests.Catalog, (int)CALNENOCatalogRequestCommands.TreeStructure);
             return true;
         }
 
@@ -163,7 +163,7 @@ namespace GarteTia
 
             try
             {
-                OpenRequest(CALNENORequests.Catalog, SubOperation:(byte) CALNENOCatalogRequestSubtypes.CatalogContent);
+                OpenRequest(CALNENORequests.Catalog, (int)CALNENOCatalogRequestCommands.GetCatalogContent);
                 DataOut.WriteShort((short)catalogId);
                 if (exchangeId == -1)
                     DataOut.WriteShort(0);

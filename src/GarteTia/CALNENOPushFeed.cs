@@ -202,7 +202,7 @@ namespace GarteTia {
 			} catch { }
 			bool firstConnection = true;
 			bool firstOnlineStatusMessage = false;
-			CALNENOPushFeedOnlineStatusTypes onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.Online_Backup : CALNENOPushFeedOnlineStatusTypes.Online;
+			CALNENOPushFeedOnlineStatusTypes onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.OnBackup : CALNENOPushFeedOnlineStatusTypes.Online;
 			try {
 				while (_run) {
 					if (firstConnection) {
@@ -220,7 +220,7 @@ namespace GarteTia {
 						this.Connected = _request.ConnectFeed();
 						firstConnection = false;
 
-						onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.Online_Backup : CALNENOPushFeedOnlineStatusTypes.Online;
+						onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.OnBackup : CALNENOPushFeedOnlineStatusTypes.Online;
 						try {
 							if (_serverConnection.IsAlive) {
 								(_serverConnection.Target as CALNENOServerConnection).OnlineStatus = onlineStatus;
@@ -246,7 +246,7 @@ namespace GarteTia {
 								if (_request != null) {
 									this.Connected = _request.ConnectFeed();
 
-									onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.Online_Backup : CALNENOPushFeedOnlineStatusTypes.Online;
+									onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.OnBackup : CALNENOPushFeedOnlineStatusTypes.Online;
 									try {
 										if (_serverConnection.IsAlive) {
 											(_serverConnection.Target as CALNENOServerConnection).OnlineStatus = onlineStatus;
@@ -292,7 +292,7 @@ namespace GarteTia {
 										_request = new CALNENOPushRequest(_sessionInfo, _servEndPoint);
 										this.Connected = _request.ConnectFeed();
 
-										onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.Online_Backup : CALNENOPushFeedOnlineStatusTypes.Online;
+										onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.OnBackup : CALNENOPushFeedOnlineStatusTypes.Online;
 										try {
 											if (_serverConnection.IsAlive) {
 												(_serverConnection.Target as CALNENOServerConnection).OnlineStatus = onlineStatus;
@@ -355,7 +355,7 @@ namespace GarteTia {
 														_request = new CALNENOPushRequest(_sessionInfo, _servEndPoint);
 														this.Connected = _request.ConnectFeed();
 
-														onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.Online_Backup : CALNENOPushFeedOnlineStatusTypes.Online;
+														onlineStatus = CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.OnBackup : CALNENOPushFeedOnlineStatusTypes.Online;
 														try {
 															if (_serverConnection.IsAlive) {
 																(_serverConnection.Target as CALNENOServerConnection).OnlineStatus = onlineStatus;

@@ -29,7 +29,14 @@ namespace GarteTia.Utilities
         private void OpenGlobalFileMap()
         {
             // Create or open a memory-mapped file
-            mmf = MemoryMappedFile.CreateOrOpen(CALNENOGlobalClientIDFileName, 4096);
+            try
+            {
+                mmf = MemoryMappedFile.CreateOrOpen(CALNENOGlobalClientIDFileName, 4096);
+            }
+            catch (PlatformNotSupportedException)
+            {
+                return; // keine benannten Maps (Linux): GUID aus BuildGUID bleibt
+            }
             using MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor();
             var strData = CALNENOGuid.ToString("B");
 

@@ -8,6 +8,7 @@ namespace GarteTia {
 		#region Constructor/Destructor -----------------------
 
 		public CALNENODataStream() {
+			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 			encoding = System.Text.Encoding.GetEncoding(1252);
 			buffer = new byte[bufferLength];
 			Array.Clear(buffer, 0, buffer.Length);

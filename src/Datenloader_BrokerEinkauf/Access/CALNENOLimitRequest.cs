@@ -23,14 +23,14 @@ namespace GarteTia
         #region Limit request
         public bool LoadAll(ref CALNENOAlertList limitList)
         {
-            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequests.GetAllLimits, false);
+            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.LoadAll, false);
             limitList = new CALNENOAlertList();
             return this.FillLimitListWithServerResult(limitList);
         }
 
         public bool Load4Symbol(int symbolNo, ref CALNENOAlertList limitList)
         {
-            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequests.GetLimitListForSymbol, false);
+            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.Load4Symbol, false);
             this.DataOut.WriteInt32Compress(symbolNo);
             this.WriteData();
             limitList = new CALNENOAlertList();
@@ -40,7 +40,7 @@ namespace GarteTia
         public bool Load4SymbolList(List<int> symbolList, ref CALNENOAlertList limitList)
         {
             bool success = false;
-            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequests.GetLimitListForSymbol, false);
+            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.Load4Symbol, false);
             limitList = new CALNENOAlertList();
             foreach (int symbolNo in symbolList)
             {
@@ -55,7 +55,7 @@ namespace GarteTia
         {
             bool success = false;
 
-            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequests.AddLimit, false);
+            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.Add, false);
 
             this.SendLimitToDataOut(limit);
 
@@ -72,7 +72,7 @@ namespace GarteTia
 
         public bool Update(CALNENOAlert limit)
         {
-            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequests.SetLimit, false);
+            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.Update, false);
 
             this.SendLimitToDataOut(limit);
 
@@ -84,7 +84,7 @@ namespace GarteTia
 
         public bool Delete(int limitId)
         {
-            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequests.DelLimit, false);
+            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.Delete, false);
 
             this.DataOut.WriteInt64(limitId);
 
@@ -96,7 +96,7 @@ namespace GarteTia
 
         public bool Delete(List<int> limitList)
         {
-            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequests.DelLimit, false);
+            this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.Delete, false);
 
             foreach (int limit in limitList)
             {

@@ -36,7 +36,7 @@ namespace GarteTia
             }
             else
             {
-                this.OpenRequest(CALNENORequests.News, (int)CALNENONewsRequests.GetNewsHeadlinesByDateTime, false);
+                this.OpenRequest(CALNENORequests.News, (int)CALNENONewsRequestCommands.LoadHeadlines, false);
                 this.DataOut.WriteInt32(TPRLPDateTimeConverter.DateTime2LPDate(dateTime));
                 this.DataOut.WriteInt32(TPRLPDateTimeConverter.DateTime2LPTime(dateTime));
                 this.WriteData();
@@ -60,7 +60,7 @@ namespace GarteTia
             }
             else
             {
-                this.OpenRequest(CALNENORequests.News, (int)CALNENONewsRequests.GetNewsHeadlinesByDateTime, false);
+                this.OpenRequest(CALNENORequests.News, (int)CALNENONewsRequestCommands.LoadHeadlines, false);
                 this.DataOut.WriteInt32(-1);
                 this.DataOut.WriteInt32((int)lastNewsId);
                 this.WriteData();
@@ -84,7 +84,7 @@ namespace GarteTia
             }
             else
             {
-                this.OpenRequest(CALNENORequests.News, (int)CALNENONewsRequests.GetNewsHeadlinesByNewsIdList, false);
+                this.OpenRequest(CALNENORequests.News, (int)CALNENONewsRequestCommands.LoadHeadlinesByIdList, false);
                 this.DataOut.WriteInt32(arrNewsNr.Count);
                 this.WriteData();
 
@@ -162,7 +162,7 @@ namespace GarteTia
             {
                 try
                 {
-                    this.OpenRequest(CALNENORequests.News, (int)CALNENONewsRequests.GetNewsBody, false);
+                    this.OpenRequest(CALNENORequests.News, (int)CALNENONewsRequestCommands.GetNewsStory, false);
                     this.DataOut.WriteInt32((int)newsId);
                     this.WriteData();
                     while (this.ReadData())

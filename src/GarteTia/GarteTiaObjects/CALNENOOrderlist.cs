@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using GarteTia.ProtoBuf;
-using GarteTia.Utility;
 
 namespace GarteTia
 {

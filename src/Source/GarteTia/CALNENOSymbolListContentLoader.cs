@@ -194,7 +194,7 @@ namespace GarteTia
                 { //not found in frankfurt
 
                     basxui = basxui.Replace(".ETR", ".FFM" );
-                    this.BeginSymbolSearch(CALNENOSearchTypes.SymNoSearch, basxui);
+                    this.BeginSymbolSearch(CALNENOSearchTypes.Symbol_Equal, basxui);
                     CALNENOSymbol sm;
                     while (GetNextSymbol(out sm))
                     {
@@ -205,7 +205,7 @@ namespace GarteTia
                 if(basword.Length != 0 && basxui.Length == 0 )
                 { //not found in xetra
                     basword = basword.Replace(".FFM", ".ETR");
-                    this.BeginSymbolSearch(CALNENOSearchTypes.SymNoSearch, basword);
+                    this.BeginSymbolSearch(CALNENOSearchTypes.Symbol_Equal, basword);
                     CALNENOSymbol sm;
                     while (GetNextSymbol(out sm))
                     {

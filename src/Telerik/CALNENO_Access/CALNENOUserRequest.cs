@@ -42,7 +42,7 @@ namespace GarteTia
             try
             {
                 // request server version number
-                if (!OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.ClientVersion, Connected))
+                if (!OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.PreLogin, Connected))
                     return false; // no valid version
 
                 DataOut.WriteString(BuildLoginVersionInfo());
@@ -110,7 +110,7 @@ namespace GarteTia
 
             try
             {
-                if (!OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.Login, Connected))
+                if (!OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Login, Connected))
                 {
                     Status = "Login fehlgeschlagen. Es konnte keine Verbindung zum Server hergestellt werden.";
                     aSessionInfo.LoginStatus = -20;
@@ -174,7 +174,7 @@ namespace GarteTia
 
         public void Logout()
         {
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.Logout, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Logout, false);
             ReadData();
             DataIn.ReadInt32();
 
@@ -183,7 +183,7 @@ namespace GarteTia
 
         public void WatchDogRequest()
         {
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.WatchDog, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Emtpy, false);
             try
             {
                 ReadData();
@@ -197,7 +197,7 @@ namespace GarteTia
         // loads information for requests
         public CALNENOUserInfo GetUserInfo()
         {
-            if (!OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.UserInfo, false))
+            if (!OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.GetUserInfo, false))
                 return null;
 
             CALNENOUserInfo userinfo = new CALNENOUserInfo();
@@ -243,7 +243,7 @@ namespace GarteTia
         internal bool LoadUserLists(out CALNENOWatchListDict userlists)
         {
 
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.WatchList, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.LoadUserLists, false);
             try
             {
                 userlists = new CALNENOWatchListDict();
@@ -282,7 +282,7 @@ namespace GarteTia
         {
             try
             {
-                OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.SystemList, false);
+                OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.LoadSystemLists, false);
 
                 securityTypes = new Dictionary<long, CALNENOSecurityType>();
                 while (ReadData())
@@ -476,7 +476,7 @@ namespace GarteTia
 
         public bool SubscribeSymbol(int symbolNo)
         {
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.SubscribeSymbolForChartUpdates, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.SubscribeSymbol, false);
             DataOut.WriteInt32Compress(symbolNo);
             WriteData();
             return ReadInt32() == 0;
@@ -486,7 +486,7 @@ namespace GarteTia
         {
             if ((listSymbolNo == null) || (listSymbolNo.Count == 0))
                 return true;
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.SubscribeSymbolListForChartUpdates, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.SubscribeSymbolList, false);
 
             foreach (int symbolNo in listSymbolNo)
             {
@@ -501,7 +501,7 @@ namespace GarteTia
 
         public bool UnsubscribeSymbol(int symbolNo)
         {
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.UnsubscribeSymbolForChartUpdates, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.UnsubscribeSymbols, false);
             DataOut.WriteInt32Compress(symbolNo);
             WriteData();
             WriteInt32(0);
@@ -510,7 +510,7 @@ namespace GarteTia
 
         public bool UnsubscribeSymbol(List<int> listSymbolNo)
         {
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.UnsubscribeSymbolForChartUpdates, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.UnsubscribeSymbols, false);
 
             foreach (int symbolNo in listSymbolNo)
             {
@@ -525,13 +525,13 @@ namespace GarteTia
 
         public bool UnsubscribeAllSymbols()
         {
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.UnsubscribeAllSymbolForChartUpdates, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.UnsubscribeAllSymbols, false);
             return ReadInt32() == 0;
         }
 
         public bool UpdateEMailMobilNo(int UserNr, String EMail, String MobilNo, bool enableEMail, bool enableMobilNo)
         {
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequests.UpdateEMailMobil, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.ChangeEMailMobil, false);
 
             DataOut.WriteInt32(UserNr);
             DataOut.WriteString(EMail);

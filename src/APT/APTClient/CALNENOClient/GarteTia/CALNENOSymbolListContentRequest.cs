@@ -819,7 +819,7 @@ namespace GarteTia
             }
             else
             {
-                BeginSymbolSearch(CALNENOSearchTypes.NumberSymNo, symbolId.ToString(), 0, 0);
+                BeginSymbolSearch(CALNENOSearchTypes.SymbolNo, symbolId.ToString(), 0, 0);
                 returnSymbol = GetNextSymbol();
             }
 

@@ -28,7 +28,7 @@ internal class CALNENOTreeFolderRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.TreeFolder, (int)CALNENOTreeFolderRequestCommands.LoadNode, false);
+            OpenRequest(CALNENORequests.TreeFolder, (int)CALNENOTreeNodeRequestCommands.LoadNodes, false);
             WriteInt32(objectTypeId);
             ret = true;
         }
@@ -71,7 +71,7 @@ internal class CALNENOTreeFolderRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.TreeFolder, (int)CALNENOTreeFolderRequestCommands.AddTreeFolder, false);
+            OpenRequest(CALNENORequests.TreeFolder, (int)CALNENOTreeNodeRequestCommands.AddTreeNode, false);
             DataOut.WriteString(treeFolder.Name);
             DataOut.WriteInt32((int)treeFolder.TreeType);
             WriteData();
@@ -94,7 +94,7 @@ internal class CALNENOTreeFolderRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.TreeFolder, (int)CALNENOTreeFolderRequestCommands.UpdateTreeFolder, false);
+            OpenRequest(CALNENORequests.TreeFolder, (int)CALNENOTreeNodeRequestCommands.UpdateTreeNode, false);
             DataOut.WriteInt64(treeFolder.NodeId);
             DataOut.WriteString(treeFolder.Name);
             DataOut.WriteInt32((int)treeFolder.TreeType);
@@ -113,7 +113,7 @@ internal class CALNENOTreeFolderRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.TreeFolder, (int)CALNENOTreeFolderRequestCommands.DeleteTreeFolder, false);
+            OpenRequest(CALNENORequests.TreeFolder, (int)CALNENOTreeNodeRequestCommands.DeleteTreeNode, false);
             WriteInt64(folderId);
             ret = ReadInt64() == 0;
         }

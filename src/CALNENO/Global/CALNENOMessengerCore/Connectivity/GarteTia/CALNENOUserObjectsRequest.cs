@@ -29,13 +29,13 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else if (withTag == false)
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.LoadObject, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.LoadObjects, false);
             WriteInt32(objectTypeId);
             ret = true;
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.LoadObjects, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.LoadObjectsWithTag, false);
             WriteInt32(objectTypeId);
             WriteInt64(tag);
             ret = true;
@@ -52,13 +52,13 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else if (withTag == false)
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.LoadFullObject, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.LoadFullObjects, false);
             WriteInt32(objectTypeId);
             ret = true;
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.LoadFullObjects, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.LoadFullObjectsWithTag, false);
             WriteInt32(objectTypeId);
             WriteInt64(tag);
             ret = true;
@@ -134,7 +134,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.AddUserObject, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.AddObjects, false);
             DataOut.WriteString(userObject.Name);
             DataOut.WriteInt32((int)userObject.ObjectTypeId);
             DataOut.WriteInt64(userObject.Tag);
@@ -176,7 +176,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.AddUserObjectAndTreeEntry, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.AddObjectAndTree, false);
             
             //Userobject-Nutz-Informationsbereich
             DataOut.WriteString(userObject.Name);
@@ -232,7 +232,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.AddUserObjectsAndTreeEntries, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.AddObjectAndTreeBulk, false);
             WriteInt32(userObjectList.Count);
             for (int nameCount = 0; nameCount < userObjectList.Count; nameCount++)
             {
@@ -298,7 +298,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.UpdateUserObject, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.UpdateObjects, false);
             DataOut.WriteInt64(userObject.Id);
             DataOut.WriteString(userObject.Name);
             DataOut.WriteInt32((int)userObject.ObjectTypeId);
@@ -335,7 +335,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.UpdateUserObjectName, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.RenameObject, false);
             DataOut.WriteInt64(objectId);
             DataOut.WriteString(name);
             WriteData();
@@ -352,7 +352,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.UpdateUserObjectTag, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.UpdateObjectTag, false);
             DataOut.WriteInt64(objectId);
             DataOut.WriteInt64(tag);
             WriteData();
@@ -370,7 +370,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         }
         else
         {
-            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.DeleteUserObject, false);
+            OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.DeleteObjects, false);
             WriteInt64(objectId);
             ret = ReadInt64() == 0;
         }
