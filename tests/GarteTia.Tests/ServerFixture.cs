@@ -8,12 +8,12 @@ namespace GarteTia.Tests
 	public class ServerFixture : IDisposable
 	{
 		public const string UserName = "demo", Password = "demo";
-		private readonly FeedServer.Server _server = new FeedServer.Server();
+		public readonly FeedServer.Server Server = new FeedServer.Server();
 
 		public ServerFixture()
 		{
 			Environment.SetEnvironmentVariable("CALNENO_SERVER", "127.0.0.1");
-			_server.Start(5000);
+			Server.Start(5000);
 		}
 
 		/// <summary>A new connection, logged in with the stand-in's user.</summary>
@@ -26,7 +26,7 @@ namespace GarteTia.Tests
 
 		public void Dispose()
 		{
-			_server.Stop();
+			Server.Stop();
 		}
 	}
 

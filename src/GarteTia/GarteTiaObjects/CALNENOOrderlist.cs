@@ -968,7 +968,7 @@ namespace GarteTia
                 {
                     CALNENOUserRequest req = new CALNENOUserRequest(session, connection._servEndPoint);
                     // send updated EMail and Mobilenumber to the server
-                    if (req.UpdateEMailMobilNo(this.UserNr, this.EMail, this.Mobile, this.UseEMail, this.UseSMS))
+                    if (req.UpdateEMailMobilNo(session.UserNr, this.EMail, this.Mobile, this.UseEMail, this.UseSMS))
                     {
                         return true;
                     }
