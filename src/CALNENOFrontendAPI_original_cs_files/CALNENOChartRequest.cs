@@ -1104,6 +1104,7 @@ namespace GarteTia
 							chartInfo.CandleChartData = candleList;
 							chartInfo.UnderlyingWPK = underlyingWpk;
 							chartInfos.Add(chartInfo);
+							result = true;
 						}
 					}
 				}
