@@ -44,6 +44,10 @@ namespace FeedServer
 			catch (ObjectDisposedException)
 			{
 			}
+			catch (InvalidOperationException)
+			{
+				// stopped between two connections
+			}
 		}
 
 		private void Serve(Socket socket)
