@@ -50,7 +50,7 @@ namespace FeedServer
 			return numbers.Split(',', StringSplitOptions.RemoveEmptyEntries).Aggregate(0UL, (bits, n) => bits | UserCommands.Bit(long.Parse(n)));
 		}
 
-		/// <summary>LP date and time: the headlines from that time on; LP date -1: the headlines with an id above the one given.</summary>
+		/// <summary>LP date and time: the headlines after that time (the client sends its last headline's time); LP date -1: the headlines with an id above the one given.</summary>
 		private static void ServeHeadlines(Connection c)
 		{
 			BlockReader r = c.ReadBlock();
@@ -61,7 +61,7 @@ namespace FeedServer
 			else
 			{
 				DateTime from = Wire.FromLPDate(lpDate).AddSeconds(second);
-				news = news.Where(n => n.Time >= from);
+				news = news.Where(n => n.Time > from);
 			}
 			c.SendList(news.OrderBy(n => n.Id), (w, n) =>
 			{

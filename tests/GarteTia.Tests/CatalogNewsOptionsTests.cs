@@ -49,7 +49,7 @@ namespace GarteTia.Tests
 			Assert.Equal(new[] { "DAX.ETR" }, dax.Symbols);
 			Assert.Equal(new long[] { 5, 8 }, dax.Subscriptions);
 
-			Assert.Equal(new long[] { 1004, 1005 }, connection.GetHeadlines(new DateTime(2026, 12, 3, 12, 0, 0)).Select(n => n.Id));
+			Assert.Equal(new long[] { 1004, 1005 }, connection.GetHeadlines(dax.Time).Select(n => n.Id));
 			Assert.Equal(new long[] { 1005 }, connection.GetHeadlines(1004L).Select(n => n.Id));
 		}
 
