@@ -44,6 +44,10 @@ namespace FeedServer
 			catch (ObjectDisposedException)
 			{
 			}
+			catch (InvalidOperationException)
+			{
+				// stopped between two accepts
+			}
 		}
 
 		private void Serve(Socket socket)

@@ -102,7 +102,7 @@ namespace GarteTia.Tests
 			Assert.All(quotes, q => Assert.Contains(q.SymbolNo, new[] { 1, 3 }));
 
 			Assert.True(feed.UnsubscribeAllSymbols());
-			Quotes(feed, TimeSpan.FromSeconds(0.5));
+			Quotes(feed, TimeSpan.FromSeconds(0.75)); // quotes already under way
 			Assert.Empty(Quotes(feed, TimeSpan.FromSeconds(1)));
 			connection.Logout();
 		}
