@@ -113,41 +113,11 @@ namespace FeedServer
 		private static void WritePriceUpdate(BlockWriter w, Instrument ins)
 		{
 			DateTime day = SymbolRecord.LastDay(ins);
-			var trades = ins.TicksOf('T').Where(t => t.Time.Date == day).ToList();
-			Bar bar = ins.Daily.LastOrDefault(b => b.Date == day);
-
 			w.WriteInt32(ins.SymbolNo);
 			w.WriteInt32(day == DateTime.MinValue ? 0 : Wire.LPDate(day));
-			WriteLast(w, trades.Count > 0 ? trades : null, bar);
-			WriteLast(w, ins.TicksOf('A').ToList(), null);
-			WriteLast(w, ins.TicksOf('B').ToList(), null);
-			if (trades.Count > 0)
-			{
-				w.WriteInt32((int)trades.Sum(t => t.Volume));
-				w.WriteFloat(trades[0].Price);
-				w.WriteFloat(trades.Min(t => t.Price));
-				w.WriteFloat(trades.Max(t => t.Price));
-			}
-			else
-			{
-				w.WriteInt32(bar == null ? 0 : (int)bar.Volume);
-				w.WriteFloat(bar == null ? 0 : bar.Open);
-				w.WriteFloat(bar == null ? 0 : bar.Low);
-				w.WriteFloat(bar == null ? 0 : bar.High);
-			}
-			w.WriteInt32(trades.Count);
+			SymbolRecord.WriteLastTicksAndDay(w, ins);
+			w.WriteInt32(ins.TicksOf('T').Count(t => t.Time.Date == day));
 			w.WriteInt32(0);             // open interest
-		}
-
-		/// <summary>The last of the ticks, else the bar's close, else the byte 64 for no tick.</summary>
-		private static void WriteLast(BlockWriter w, List<Tick> ticks, Bar bar)
-		{
-			if (ticks != null && ticks.Count > 0)
-				w.WriteTick(ticks[ticks.Count - 1].Price, ticks[ticks.Count - 1].Volume, Wire.LPTime(ticks[ticks.Count - 1].Time));
-			else if (bar != null)
-				w.WriteTick(bar.Close, bar.Volume, 0);
-			else
-				w.Write(64);
 		}
 	}
 }

@@ -26,7 +26,6 @@ namespace FeedServer
 		{
 			DateTime day = LastDay(ins);
 			var trades = ins.TicksOf('T').Where(t => t.Time.Date == day).ToList();
-			Bar bar = ins.Daily.LastOrDefault(b => b.Date == day);
 
 			w.WriteInt64(watchListEntryId);
 			w.WriteInt32(ins.SymbolNo);
@@ -43,28 +42,7 @@ namespace FeedServer
 			w.Write(ins.Decimals);
 			w.WriteInt32(day == DateTime.MinValue ? 0 : Wire.LPDate(day));
 			w.WriteBytes(new byte[15]);  // mini chart
-			if (trades.Count > 0)
-				WriteLast(w, ins.Ticks.Where(t => t.Type == 'T'));
-			else if (bar != null)
-				w.WriteTick(bar.Close, bar.Volume, 0);
-			else
-				w.Write(64);
-			WriteLast(w, ins.TicksOf('A'));
-			WriteLast(w, ins.TicksOf('B'));
-			if (trades.Count > 0)
-			{
-				w.WriteInt32((int)trades.Sum(t => t.Volume));
-				w.WriteFloat(trades[0].Price);
-				w.WriteFloat(trades.Min(t => t.Price));
-				w.WriteFloat(trades.Max(t => t.Price));
-			}
-			else
-			{
-				w.WriteInt32(bar == null ? 0 : (int)bar.Volume);
-				w.WriteFloat(bar == null ? 0 : bar.Open);
-				w.WriteFloat(bar == null ? 0 : bar.Low);
-				w.WriteFloat(bar == null ? 0 : bar.High);
-			}
+			WriteLastTicksAndDay(w, ins);
 			w.WriteFloat(PrevClose(ins, day));
 			w.WriteInt32(trades.Count);
 			w.WriteInt32(0);             // open interest
@@ -92,6 +70,36 @@ namespace FeedServer
 			w.WriteFloat(0);
 			w.WriteInt32(0);             // insert date
 			w.WriteDouble(trades.Sum(t => t.Price * t.Volume)); // trading volume
+		}
+
+		/// <summary>Last trade (else the last bar's close), ask and bid as ticks, then the day's volume, open, low and high.</summary>
+		public static void WriteLastTicksAndDay(BlockWriter w, Instrument ins)
+		{
+			DateTime day = LastDay(ins);
+			var trades = ins.TicksOf('T').Where(t => t.Time.Date == day).ToList();
+			Bar bar = ins.Daily.LastOrDefault(b => b.Date == day);
+			if (trades.Count > 0)
+				WriteLast(w, trades);
+			else if (bar != null)
+				w.WriteTick(bar.Close, bar.Volume, 0);
+			else
+				w.Write(64);
+			WriteLast(w, ins.TicksOf('A'));
+			WriteLast(w, ins.TicksOf('B'));
+			if (trades.Count > 0)
+			{
+				w.WriteInt32((int)trades.Sum(t => t.Volume));
+				w.WriteFloat(trades[0].Price);
+				w.WriteFloat(trades.Min(t => t.Price));
+				w.WriteFloat(trades.Max(t => t.Price));
+			}
+			else
+			{
+				w.WriteInt32(bar == null ? 0 : (int)bar.Volume);
+				w.WriteFloat(bar == null ? 0 : bar.Open);
+				w.WriteFloat(bar == null ? 0 : bar.Low);
+				w.WriteFloat(bar == null ? 0 : bar.High);
+			}
 		}
 
 		public static double LastTradePrice(Instrument ins)

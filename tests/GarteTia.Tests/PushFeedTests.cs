@@ -79,9 +79,9 @@ namespace GarteTia.Tests
 			CALNENOServerConnection connection = _server.Login();
 			CALNENOPushFeed feed = connection.GetPushFeed();
 			feed.ConnectFeed();
+			DateTime start = DateTime.Now.AddSeconds(-1);
 			Assert.True(feed.SubscribeSymbol(new List<int> { 1, 3 }));
 			Assert.False(feed.SubscribeSymbol(999));
-			DateTime start = DateTime.Now.AddSeconds(-1);
 			List<Quote> quotes = Quotes(feed, TimeSpan.FromSeconds(1.5));
 			Assert.Equal(new[] { 1, 3 }, quotes.Select(q => q.SymbolNo).Distinct().OrderBy(s => s));
 			Assert.Contains(quotes, q => q.Type == CALNENOQuoteTypes.Bezahlt);
