@@ -45,16 +45,8 @@ namespace FeedServer
 			short exchange = r.ReadShort(), securityType = r.ReadShort();
 			string[] item = Lines("item").FirstOrDefault(f => int.Parse(f[1]) == catalogId);
 			IEnumerable<int> symbolNos = item == null ? Enumerable.Empty<int>() : item[6].Split(',').Select(int.Parse);
-			foreach (int symbolNo in symbolNos)
-			{
-				Instrument ins = Store.Find(symbolNo);
-				if (ins == null || !Matches(ins.Exchange, exchange) || !Matches(ins.SecurityType, securityType))
-					continue;
-				var w = new BlockWriter();
-				SymbolRecord.Write(w, ins);
-				c.Send(w);
-			}
-			c.SendEmpty();
+			SymbolCommands.SendSymbols(c, symbolNos.Select(Store.Find)
+				.Where(ins => ins != null && Matches(ins.Exchange, exchange) && Matches(ins.SecurityType, securityType)));
 		}
 
 		private static bool Matches(short value, short filter)

@@ -105,7 +105,7 @@ namespace FeedServer
 			BlockReader r = c.ReadBlock();
 			Instrument ins = Store.Find(r.ReadInt32());
 			int timeBase = r.ReadInt32();
-			int count = ReadInt32Signed(r);
+			int count = r.ReadInt32Signed();
 			SendIntradayCandles(c, Select(Candles(ins, timeBase, 'T'), timeBase, start, count));
 		}
 
@@ -116,7 +116,7 @@ namespace FeedServer
 			BlockReader r = c.ReadBlock();
 			Instrument ins = Store.Find(r.ReadInt32());
 			int timeBase = r.ReadInt32();
-			int count = ReadInt32Signed(r);
+			int count = r.ReadInt32Signed();
 			for (int i = 0; i < 4; i++)
 				r.ReadInt32();
 			DateTime start = Date(r.ReadInt32());
@@ -137,7 +137,7 @@ namespace FeedServer
 				while (r.HasData && requests.Count < count)
 				{
 					int symbolNo = r.ReadInt32();
-					int amount = ReadInt32Signed(r);
+					int amount = r.ReadInt32Signed();
 					int timeBase = r.ReadInt32();
 					for (int i = 0; i < 4; i++)
 						r.ReadInt32();
@@ -359,16 +359,6 @@ namespace FeedServer
 		private static DateTime Date(int lpDate)
 		{
 			return lpDate > 693960 ? Wire.FromLPDate(lpDate) : DateTime.MinValue;
-		}
-
-		/// <summary>WriteInt32CompressSigned: 1 to 4 bytes, length in the top two bits of the first byte, 0x20 = negative.</summary>
-		private static int ReadInt32Signed(BlockReader r)
-		{
-			byte first = r.ReadByte();
-			int value = first & 0x1F;
-			for (int i = first >> 6; i > 0; i--)
-				value = (value << 8) | r.ReadByte();
-			return (first & 0x20) != 0 ? -value : value;
 		}
 
 		/// <summary>The quote type byte of LoadPeriodenChart: 0 trade, 1 ask, 2 bid, else none.</summary>

@@ -21,14 +21,7 @@ namespace FeedServer
 			List<string[]> lines = Store.Read("options.txt").ToList();
 			List<string[]> entries = underlying == null ? new List<string[]>() : lines.Where(f => f[0] == underlying.WKN).ToList();
 			c.SendList(entries, (w, f) => w.WriteString(f[0]).WriteString(f[1]).WriteString(f[2]).WriteString(f[3]));
-			foreach (string[] f in entries)
-				foreach (Instrument option in Series(underlying, f, lines.IndexOf(f)))
-				{
-					var w = new BlockWriter();
-					SymbolRecord.Write(w, option);
-					c.Send(w);
-				}
-			c.SendEmpty();
+			SymbolCommands.SendSymbols(c, entries.SelectMany(f => Series(underlying, f, lines.IndexOf(f))));
 		}
 
 		/// <summary>

@@ -27,6 +27,16 @@ namespace FeedServer
 		public float ReadFloat() { return BitConverter.Int32BitsToSingle(ReadInt32()); }
 		public double ReadDouble() { return BitConverter.Int64BitsToDouble(ReadInt64()); }
 
+		/// <summary>1 to 4 bytes: length in the top two bits of the first byte, 0x20 = negative.</summary>
+		public int ReadInt32Signed()
+		{
+			byte first = ReadByte();
+			int value = first & 0x1F;
+			for (int i = first >> 6; i > 0; i--)
+				value = (value << 8) | ReadByte();
+			return (first & 0x20) != 0 ? -value : value;
+		}
+
 		public Guid ReadGuid()
 		{
 			var bytes = new byte[16];
