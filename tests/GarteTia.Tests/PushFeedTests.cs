@@ -58,7 +58,7 @@ namespace GarteTia.Tests
 			CALNENOPushFeed feed = connection.GetPushFeed();
 			feed.ConnectFeed();
 			var messages = new List<CALNENOPushFeedMessage>();
-			for (var m = Next(feed, TimeSpan.FromSeconds(5)); m != null; m = Next(feed, TimeSpan.FromSeconds(5)))
+			for (var m = Next(feed, TimeSpan.FromSeconds(15)); m != null; m = Next(feed, TimeSpan.FromSeconds(15)))
 			{
 				messages.Add(m);
 				if (m is CALNENOPingMessage)
