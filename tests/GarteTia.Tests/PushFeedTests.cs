@@ -51,6 +51,18 @@ namespace GarteTia.Tests
 			return quotes;
 		}
 
+		/// <summary>The connection's feed, connected: its first ping has come.</summary>
+		private static CALNENOPushFeed ConnectedFeed(CALNENOServerConnection connection)
+		{
+			CALNENOPushFeed feed = connection.GetPushFeed();
+			feed.ConnectFeed();
+			CALNENOPushFeedMessage m;
+			while ((m = Next(feed, TimeSpan.FromSeconds(15))) != null && !(m is CALNENOPingMessage))
+				feed.ReturnFeedMessage(m);
+			Assert.NotNull(m);
+			return feed;
+		}
+
 		[Fact]
 		public void ConnectGivesConnectingOnlineAndAPing()
 		{
@@ -77,8 +89,7 @@ namespace GarteTia.Tests
 		public void SubscribedSymbolsOnlyGetQuotesUntilUnsubscribed()
 		{
 			CALNENOServerConnection connection = _server.Login();
-			CALNENOPushFeed feed = connection.GetPushFeed();
-			feed.ConnectFeed();
+			CALNENOPushFeed feed = ConnectedFeed(connection);
 			DateTime start = DateTime.Now.AddSeconds(-1);
 			Assert.True(feed.SubscribeSymbol(new List<int> { 1, 3 }));
 			Assert.False(feed.SubscribeSymbol(999));
@@ -113,8 +124,7 @@ namespace GarteTia.Tests
 			CALNENOServerConnection connection = _server.Login();
 			CALNENOSymbolList list = connection.GetSymbols(new List<int> { 1, 3 });
 			Assert.Equal(new[] { 1, 3 }, list.Select(s => s.SymbolNo));
-			CALNENOPushFeed feed = connection.GetPushFeed();
-			feed.ConnectFeed();
+			CALNENOPushFeed feed = ConnectedFeed(connection);
 			Assert.True(feed.SubscribeSymbol(3));
 			var trends = new List<(double Before, double After, CALNENOSymbol.QuoteTrend Trend)>();
 			List<Quote> quotes = Quotes(feed, TimeSpan.FromSeconds(1.5), q =>
@@ -135,8 +145,7 @@ namespace GarteTia.Tests
 		public void DisconnectEndsTheFeed()
 		{
 			CALNENOServerConnection connection = _server.Login();
-			CALNENOPushFeed feed = connection.GetPushFeed();
-			feed.ConnectFeed();
+			CALNENOPushFeed feed = ConnectedFeed(connection);
 			feed.SubscribeSymbol(1);
 			Assert.NotEmpty(Quotes(feed, TimeSpan.FromSeconds(1.5)));
 
