@@ -987,6 +987,7 @@ namespace GarteTia
                 if (chartLoader.BeginMarketDepthLoad(symbolNo))
                 {
                     ret_marketDepth = new CALNENOMarketDepth();
+                    ret_marketDepth.SymbolNo = symbolNo;
                     ret_marketDepth.Ask = new CALNENOQuoteTickList();
                     ret_marketDepth.Bid = new CALNENOQuoteTickList();
                     CALNENOQuoteTick symQuote;

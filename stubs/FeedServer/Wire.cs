@@ -1,5 +1,5 @@
 // Stand-in for the CALNENO feed server: its own reader and writer of the CALNENO wire format
-// (see ../shared/protocol.md), written from the library's readers, not shared with the library.
+// written from the library's readers, not shared with the library.
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;

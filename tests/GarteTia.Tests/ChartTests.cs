@@ -150,6 +150,7 @@ namespace GarteTia.Tests
 			CALNENOServerConnection connection = _server.Login();
 
 			CALNENOMarketDepth depth = connection.GetMarketDepth(1);
+			Assert.Equal(1, depth.SymbolNo);
 			Tick trade = Store.Find(1).TicksOf('T').Last(), ask = Store.Find(1).TicksOf('A').Last(), bid = Store.Find(1).TicksOf('B').Last();
 			Assert.Equal((float)trade.Price, (float)depth.LastTrade.Quote);
 			Assert.Equal(trade.Time.TimeOfDay, depth.LastTrade.Time.TimeOfDay);
