@@ -7,8 +7,11 @@ namespace GarteTia {
 	internal class CALNENODataStream {
 		#region Constructor/Destructor -----------------------
 
-		public CALNENODataStream() {
+		static CALNENODataStream() {
 			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+		}
+
+		public CALNENODataStream() {
 			encoding = System.Text.Encoding.GetEncoding(1252);
 			buffer = new byte[bufferLength];
 			Array.Clear(buffer, 0, buffer.Length);
