@@ -56,18 +56,13 @@ namespace FeedServer
 		/// LoadEoDChart; then the empty block. Symbols without candles are left out.</summary>
 		private static void ServeEoDChartBulk(Connection c)
 		{
-			int count = c.ReadBlock().ReadInt32();
-			var requests = new List<(int SymbolNo, DateTime Start)>();
-			while (requests.Count < count)
+			var requests = ReadRecords(c, r =>
 			{
-				BlockReader r = c.ReadBlock();
-				while (r.HasData && requests.Count < count)
-				{
-					requests.Add((r.ReadInt32(), Date(r.ReadInt32())));
-					for (int i = 0; i < 4; i++)
-						r.ReadInt32();
-				}
-			}
+				var request = (SymbolNo: r.ReadInt32(), Start: Date(r.ReadInt32()));
+				for (int i = 0; i < 4; i++)
+					r.ReadInt32();
+				return request;
+			});
 			var answers = requests.Select(q => (q.SymbolNo, Bars: DailyFrom(Store.Find(q.SymbolNo), q.Start)))
 				.Where(a => a.Bars.Count > 0).ToList();
 			c.Send(new BlockWriter().WriteInt32(answers.Count));
@@ -129,21 +124,15 @@ namespace FeedServer
 		/// 1) and its trade candles as for LoadPeriodenChart; then the empty block. Symbols without candles are left out.</summary>
 		private static void ServePeriodenChartBulk(Connection c)
 		{
-			int count = c.ReadBlock().ReadInt32();
-			var requests = new List<(int SymbolNo, int Amount, int TimeBase, DateTime Start)>();
-			while (requests.Count < count)
+			var requests = ReadRecords(c, r =>
 			{
-				BlockReader r = c.ReadBlock();
-				while (r.HasData && requests.Count < count)
-				{
-					int symbolNo = r.ReadInt32();
-					int amount = r.ReadInt32Signed();
-					int timeBase = r.ReadInt32();
-					for (int i = 0; i < 4; i++)
-						r.ReadInt32();
-					requests.Add((symbolNo, amount, timeBase, Date(r.ReadInt32())));
-				}
-			}
+				int symbolNo = r.ReadInt32();
+				int amount = r.ReadInt32Signed();
+				int timeBase = r.ReadInt32();
+				for (int i = 0; i < 4; i++)
+					r.ReadInt32();
+				return (SymbolNo: symbolNo, Amount: amount, TimeBase: timeBase, Start: Date(r.ReadInt32()));
+			});
 			var answers = requests.Select(q => (q.SymbolNo, q.TimeBase,
 					Candles: Select(Candles(Store.Find(q.SymbolNo), q.TimeBase * 60, 'T'), q.TimeBase * 60, q.Start, q.Amount)))
 				.Where(a => a.Candles.Count > 0).ToList();
@@ -282,9 +271,9 @@ namespace FeedServer
 			int rows = Math.Max(1, Math.Max(bids.Count, asks.Count));
 			c.SendList(Enumerable.Range(0, rows), (w, i) =>
 			{
-				WriteTick(w, i == 0 ? trade : null);
-				WriteTick(w, i < bids.Count ? bids[i] : null);
-				WriteTick(w, i < asks.Count ? asks[i] : null);
+				w.WriteTick(i == 0 ? trade : null);
+				w.WriteTick(i < bids.Count ? bids[i] : null);
+				w.WriteTick(i < asks.Count ? asks[i] : null);
 			});
 		}
 
@@ -299,14 +288,6 @@ namespace FeedServer
 				.Where(t => best(last.Price, t.Price) <= 0).ToList();
 			levels.Sort((a, b) => best(a.Price, b.Price));
 			return levels.Take(DepthLevels).ToList();
-		}
-
-		private static void WriteTick(BlockWriter w, Tick t)
-		{
-			if (t == null)
-				w.Write(64); // no tick
-			else
-				w.WriteTick(t.Price, t.Volume, Wire.LPTime(t.Time));
 		}
 
 		// --- year data of underlyings --------------------------------------------------------------------------
@@ -354,6 +335,20 @@ namespace FeedServer
 		}
 
 		// --- helpers -------------------------------------------------------------------------------------------
+
+		/// <summary>A block with the count, then the records, several a block.</summary>
+		private static List<T> ReadRecords<T>(Connection c, Func<BlockReader, T> read)
+		{
+			int count = c.ReadBlock().ReadInt32();
+			var records = new List<T>();
+			while (records.Count < count)
+			{
+				BlockReader r = c.ReadBlock();
+				while (r.HasData && records.Count < count)
+					records.Add(read(r));
+			}
+			return records;
+		}
 
 		/// <summary>An LP date; 0 (DateTime.MinValue on the client) is DateTime.MinValue.</summary>
 		private static DateTime Date(int lpDate)

@@ -32,7 +32,7 @@ namespace FeedServer
 				case SubscribeSymbol:
 				case SubscribeSymbolList:
 					// SubscribeSymbol sends one block with the number, the list a row of blocks and then the empty block
-					List<int> symbols = c.Command == SubscribeSymbol ? new List<int> { c.ReadBlock().ReadInt32() } : ReadSymbolNos(c);
+					List<int> symbols = c.Command == SubscribeSymbol ? new List<int> { c.ReadBlock().ReadInt32() } : c.ReadInt32List();
 					lock (subscriptions)
 						foreach (int symbolNo in symbols)
 						{
@@ -43,7 +43,7 @@ namespace FeedServer
 						}
 					break;
 				case UnsubscribeSymbols:
-					List<int> removed = ReadSymbolNos(c);
+					List<int> removed = c.ReadInt32List();
 					lock (subscriptions)
 						subscriptions.ExceptWith(removed);
 					break;
@@ -53,15 +53,6 @@ namespace FeedServer
 					break;
 			}
 			c.SendRawInt32(ok ? 0 : -1);
-		}
-
-		private static List<int> ReadSymbolNos(Connection c)
-		{
-			var symbols = new List<int>();
-			for (BlockReader r = c.ReadBlock(); r != null; r = c.ReadBlock())
-				while (r.HasData)
-					symbols.Add(r.ReadInt32());
-			return symbols;
 		}
 
 		/// <summary>Serves the push connection of a session until the client goes away or the session ends.</summary>

@@ -90,11 +90,7 @@ namespace FeedServer
 		private static List<int> ReadSymbolNos(Connection c)
 		{
 			c.ReadBlock(); // count
-			var symbolNos = new List<int>();
-			for (BlockReader r = c.ReadBlock(); r != null; r = c.ReadBlock())
-				while (r.HasData)
-					symbolNos.Add(r.ReadInt32());
-			return symbolNos;
+			return c.ReadInt32List();
 		}
 
 		/// <summary>One symbol a block (the reader takes the rest of a block as the symbol's further sections), then the empty block.</summary>
@@ -113,10 +109,11 @@ namespace FeedServer
 		private static void WritePriceUpdate(BlockWriter w, Instrument ins)
 		{
 			DateTime day = SymbolRecord.LastDay(ins);
+			List<Tick> trades = SymbolRecord.TradesOf(ins, day);
 			w.WriteInt32(ins.SymbolNo);
 			w.WriteInt32(day == DateTime.MinValue ? 0 : Wire.LPDate(day));
-			SymbolRecord.WriteLastTicksAndDay(w, ins);
-			w.WriteInt32(ins.TicksOf('T').Count(t => t.Time.Date == day));
+			SymbolRecord.WriteLastTicksAndDay(w, ins, day, trades);
+			w.WriteInt32(trades.Count);
 			w.WriteInt32(0);             // open interest
 		}
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the CALNENO feed server: writes one symbol in the field order of the library's
 // SymbolKursStreamHelper.LoadSymbol, up to TradingVolume, with the prices computed from the instrument's data.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace FeedServer
@@ -22,10 +23,16 @@ namespace FeedServer
 			return prev == null ? 0 : prev.Close;
 		}
 
+		/// <summary>The trades of the day.</summary>
+		public static List<Tick> TradesOf(Instrument ins, DateTime day)
+		{
+			return ins.TicksOf('T').Where(t => t.Time.Date == day).ToList();
+		}
+
 		public static void Write(BlockWriter w, Instrument ins, long watchListEntryId = 0)
 		{
 			DateTime day = LastDay(ins);
-			var trades = ins.TicksOf('T').Where(t => t.Time.Date == day).ToList();
+			List<Tick> trades = TradesOf(ins, day);
 
 			w.WriteInt64(watchListEntryId);
 			w.WriteInt32(ins.SymbolNo);
@@ -42,7 +49,7 @@ namespace FeedServer
 			w.Write(ins.Decimals);
 			w.WriteInt32(day == DateTime.MinValue ? 0 : Wire.LPDate(day));
 			w.WriteBytes(new byte[15]);  // mini chart
-			WriteLastTicksAndDay(w, ins);
+			WriteLastTicksAndDay(w, ins, day, trades);
 			w.WriteFloat(PrevClose(ins, day));
 			w.WriteInt32(trades.Count);
 			w.WriteInt32(0);             // open interest
@@ -72,20 +79,16 @@ namespace FeedServer
 			w.WriteDouble(trades.Sum(t => t.Price * t.Volume)); // trading volume
 		}
 
-		/// <summary>Last trade (else the last bar's close), ask and bid as ticks, then the day's volume, open, low and high.</summary>
-		public static void WriteLastTicksAndDay(BlockWriter w, Instrument ins)
+		/// <summary>Last trade of the day (else the day's bar close), ask and bid as ticks, then the day's volume, open, low and high.</summary>
+		public static void WriteLastTicksAndDay(BlockWriter w, Instrument ins, DateTime day, List<Tick> trades)
 		{
-			DateTime day = LastDay(ins);
-			var trades = ins.TicksOf('T').Where(t => t.Time.Date == day).ToList();
 			Bar bar = ins.Daily.LastOrDefault(b => b.Date == day);
-			if (trades.Count > 0)
-				WriteLast(w, trades);
-			else if (bar != null)
+			if (trades.Count == 0 && bar != null)
 				w.WriteTick(bar.Close, bar.Volume, 0);
 			else
-				w.Write(64);
-			WriteLast(w, ins.TicksOf('A'));
-			WriteLast(w, ins.TicksOf('B'));
+				w.WriteTick(trades.LastOrDefault());
+			w.WriteTick(ins.TicksOf('A').LastOrDefault());
+			w.WriteTick(ins.TicksOf('B').LastOrDefault());
 			if (trades.Count > 0)
 			{
 				w.WriteInt32((int)trades.Sum(t => t.Volume));
@@ -108,15 +111,6 @@ namespace FeedServer
 			if (last != null)
 				return last.Price;
 			return ins.Daily.Count > 0 ? ins.Daily[ins.Daily.Count - 1].Close : 0;
-		}
-
-		private static void WriteLast(BlockWriter w, System.Collections.Generic.IEnumerable<Tick> ticks)
-		{
-			Tick last = ticks.LastOrDefault();
-			if (last == null)
-				w.Write(64);             // no tick
-			else
-				w.WriteTick(last.Price, last.Volume, Wire.LPTime(last.Time));
 		}
 	}
 }

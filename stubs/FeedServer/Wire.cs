@@ -131,6 +131,12 @@ namespace FeedServer
 			return this;
 		}
 
+		/// <summary>The tick, or the byte 64 where there is none.</summary>
+		public BlockWriter WriteTick(Tick tick)
+		{
+			return tick == null ? Write(64) : WriteTick(tick.Price, tick.Volume, Wire.LPTime(tick.Time));
+		}
+
 		private BlockWriter WriteBig(ulong value, int count)
 		{
 			for (int i = count - 1; i >= 0; i--)
@@ -188,6 +194,16 @@ namespace FeedServer
 		{
 			int size = ReadRawInt32();
 			return size <= 0 ? null : new BlockReader(ReadExactly(size));
+		}
+
+		/// <summary>The Int32 values of the blocks up to the empty block.</summary>
+		public List<int> ReadInt32List()
+		{
+			var values = new List<int>();
+			for (BlockReader r = ReadBlock(); r != null; r = ReadBlock())
+				while (r.HasData)
+					values.Add(r.ReadInt32());
+			return values;
 		}
 
 		public int ReadRawInt32() { return new BlockReader(ReadExactly(4)).ReadInt32(); }
