@@ -302,11 +302,7 @@ namespace FeedServer
 		private static void ServeOSBasisJahresDatenBulk(Connection c)
 		{
 			c.ReadBlock().ReadInt32();
-			var wpks = new List<string>();
-			for (BlockReader r = c.ReadBlock(); r != null; r = c.ReadBlock())
-				while (r.HasData)
-					wpks.Add(r.ReadString());
-			foreach (string wpk in wpks)
+			foreach (string wpk in c.ReadList(r => r.ReadString()))
 				SendJahresDaten(c, wpk);
 		}
 

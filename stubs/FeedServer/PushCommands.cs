@@ -32,7 +32,7 @@ namespace FeedServer
 				case SubscribeSymbol:
 				case SubscribeSymbolList:
 					// SubscribeSymbol sends one block with the number, the list a row of blocks and then the empty block
-					List<int> symbols = c.Command == SubscribeSymbol ? new List<int> { c.ReadBlock().ReadInt32() } : c.ReadInt32List();
+					List<int> symbols = c.Command == SubscribeSymbol ? new List<int> { c.ReadBlock().ReadInt32() } : c.ReadList(r => r.ReadInt32());
 					lock (subscriptions)
 						foreach (int symbolNo in symbols)
 						{
@@ -43,7 +43,7 @@ namespace FeedServer
 						}
 					break;
 				case UnsubscribeSymbols:
-					List<int> removed = c.ReadInt32List();
+					List<int> removed = c.ReadList(r => r.ReadInt32());
 					lock (subscriptions)
 						subscriptions.ExceptWith(removed);
 					break;

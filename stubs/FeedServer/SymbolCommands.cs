@@ -90,7 +90,7 @@ namespace FeedServer
 		private static List<int> ReadSymbolNos(Connection c)
 		{
 			c.ReadBlock(); // count
-			return c.ReadInt32List();
+			return c.ReadList(r => r.ReadInt32());
 		}
 
 		/// <summary>One symbol a block (the reader takes the rest of a block as the symbol's further sections), then the empty block.</summary>

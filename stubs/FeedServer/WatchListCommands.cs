@@ -99,10 +99,7 @@ namespace FeedServer
 					break;
 				case DeleteEntryFromList:
 				{
-					var entryIds = new List<long>();
-					for (BlockReader r = c.ReadBlock(); r != null; r = c.ReadBlock())
-						while (r.HasData)
-							entryIds.Add(r.ReadInt64());
+					List<long> entryIds = c.ReadList(r => r.ReadInt64());
 					bool done;
 					lock (user)
 					{

@@ -196,13 +196,13 @@ namespace FeedServer
 			return size <= 0 ? null : new BlockReader(ReadExactly(size));
 		}
 
-		/// <summary>The Int32 values of the blocks up to the empty block.</summary>
-		public List<int> ReadInt32List()
+		/// <summary>The values of the blocks up to the empty block, each read with read.</summary>
+		public List<T> ReadList<T>(Func<BlockReader, T> read)
 		{
-			var values = new List<int>();
+			var values = new List<T>();
 			for (BlockReader r = ReadBlock(); r != null; r = ReadBlock())
 				while (r.HasData)
-					values.Add(r.ReadInt32());
+					values.Add(read(r));
 			return values;
 		}
 
