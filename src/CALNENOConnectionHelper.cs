@@ -144,7 +144,7 @@ namespace GarteTia
                 servEndPoint.Port = servEndPointTest.Port;
             }
 
-            return ServerEndPointResult.OK;
+            return isConnectionSet ? ServerEndPointResult.OK : ServerEndPointResult.ConnectTestFail;
         }
     }
 }

@@ -1264,7 +1264,7 @@ namespace GarteTia
                     userObj = userObjLoader.GetNextUserObject();
                 }
             }
-            return false;
+            return true;
         }
 
         #region PushFeed

@@ -928,6 +928,7 @@ namespace GarteTia
 					}
 					WriteData();
 					ReadData();
+					_eodRequest = false;
 					result = base.DataIn.ReadInt32() != 0;
 				}
 				catch (Exception)

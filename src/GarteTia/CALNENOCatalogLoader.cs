@@ -53,7 +53,7 @@ namespace GarteTia
                     CatItems.Add(i.Id, i);
                     i = _request.GetNextCatalogItem();
                 }
-                rt = true;
+                rt = !_request.BeginGetCatalogItem(); // erst am Ende der Elemente sind die Flags zurückgesetzt
             }
             return rt;
         }

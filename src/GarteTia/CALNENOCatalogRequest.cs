@@ -76,7 +76,7 @@ namespace GarteTia
                     Entry.Position = DataIn.ReadInt32();
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { GroupStructureWasSuccessfull = false; return null; }
 
             GroupStructureWasSuccessfull = true;
             return Entry;
@@ -109,7 +109,7 @@ namespace GarteTia
                     Folder.Description = "";
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { CatalogueFolderWereSuccessfull = false; return null; }
 
             CatalogueFolderWereSuccessfull = true;
             return Folder;
@@ -143,7 +143,7 @@ namespace GarteTia
                     Item.Tag = "";
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { return null; } // die Flags bleiben gesetzt: die Elemente wurden nicht bis zum Ende gelesen
 
             GroupStructureWasSuccessfull = false;
             CatalogueFolderWereSuccessfull = false;

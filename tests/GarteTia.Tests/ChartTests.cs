@@ -114,6 +114,15 @@ namespace GarteTia.Tests
 				CALNENOCandle first = result.ChartData[0];
 				AssertCandleOfTicks(Ticks(result.SymbolNr, 'T', first.Time, first.Time.AddHours(1)), first);
 			}
+
+			// one loader: an end-of-day bulk, then an intraday bulk
+			CALNENOChartLoader loader = connection.GetChartLoader();
+			Assert.True(loader.BeginEodChartLoadBulk(new List<CALNENOEoDChartBulkRequestInfo> { new CALNENOEoDChartBulkRequestInfo(1, 0, Day1) }));
+			while (loader.GetEodChartDataBulk(out _, out _)) { }
+			Assert.True(loader.BeginIntradayCandleChartLoadBulk(new List<CALNENOCandleChartBulkRequestInfo> { new CALNENOCandleChartBulkRequestInfo(5, 1, 60, Day3) }));
+			Assert.True(loader.GetCandleChartDataBulk(out int symbolNo, out CALNENOCandleList bulkCandles));
+			Assert.Equal(5, symbolNo);
+			Assert.Equal(Day3, bulkCandles[0].Time.Date);
 		}
 
 		[Fact]

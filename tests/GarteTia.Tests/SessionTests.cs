@@ -60,7 +60,7 @@ namespace GarteTia.Tests
 				var connection = new CALNENOServerConnection("tests");
 				Assert.False(connection.Login(ServerFixture.UserName, ServerFixture.Password));
 				Assert.Equal(-20, connection.LoginResult);
-				Assert.NotEmpty(connection.LoginResultText);
+				Assert.Equal("Keine Verbindung zum Server möglich", connection.LoginResultText);
 			}
 			finally
 			{

@@ -47,6 +47,8 @@ namespace GarteTia.Tests
 			Assert.True(list.Remove(new CALNENOSymbolList { added[2] }));
 			Assert.True(list.RemoveAll());
 			Assert.Empty(connection.GetWatchListContent(list.Id));
+			Assert.True(list.Remove(list.Add(Enumerable.Repeat(1, 600).ToList())));   // more entries than one block holds
+			Assert.Empty(connection.GetWatchListContent(list.Id));
 
 			CALNENOWatchList fresh = _server.Login().GetUserInfo().WatchLists[list.Id];
 			Assert.Equal("Test Dax", fresh.Name);

@@ -21,7 +21,7 @@ namespace GarteTia
 		public float fAbstandBonusRenditeProzent;
 		public bool bAufgeldGroesser;
 		public float fAufgeldProzent;
-		public uint ui64BoersenPlaetze;
+		public ulong ui64BoersenPlaetze;
 		public ulong ul64Emittenten;
 		public uint dwEDGClass;
 		public uint dwEDGMinRating;

@@ -229,8 +229,9 @@ namespace GarteTia
                 userinfo.UseSMS = DataIn.ReadBool();
 
                 // load Exchanges, Country, Branches,...   from Server
-                this.LoadSystemLists(out userinfo.Exchanges, out userinfo.Countries, out userinfo.Issuers, out userinfo.NewsSubscriptions, out userinfo.SecurityTypes, out userinfo.Branches, out userinfo.FondSegments, out userinfo.AssetManagementCompanies, out userinfo.AssetManagementFields, out userinfo.NewsCatetories);
-                this.LoadUserLists(out userinfo.WatchLists);
+                if (!this.LoadSystemLists(out userinfo.Exchanges, out userinfo.Countries, out userinfo.Issuers, out userinfo.NewsSubscriptions, out userinfo.SecurityTypes, out userinfo.Branches, out userinfo.FondSegments, out userinfo.AssetManagementCompanies, out userinfo.AssetManagementFields, out userinfo.NewsCatetories)
+                    || !this.LoadUserLists(out userinfo.WatchLists))
+                    userinfo = null;
             }
             catch (System.Exception e)
             {

@@ -360,7 +360,7 @@ namespace GarteTia
                             {
                                 foreach (long exchange in calnenoSearchRecord.Exchanges)
                                 {
-                                    bzSearchRecord.ui64BoersenPlaetze |= Convert.ToUInt32(BitFieldConverter.NumberToBitNumber(exchange));
+                                    bzSearchRecord.ui64BoersenPlaetze |= Convert.ToUInt64(BitFieldConverter.NumberToBitNumber(exchange));
                                 }
                             }
                         }
@@ -1005,7 +1005,7 @@ namespace GarteTia
             }
             else
             {
-                OpenRequest(CALNENORequests.Watch, (int)CALNENOWatchListeContentRequestCommands.DeleteAllSymbolListContent, false);
+                OpenRequest(CALNENORequests.SymbolListContent, (int)CALNENOSymbolListeContentRequestCommands.DeleteAllSymbolListContent, false);
 
                 WriteInt64(listenId);
                 return (ReadInt64() == 0);
@@ -1100,7 +1100,7 @@ namespace GarteTia
                 foreach (Int64 theEntry in entryIds)
                 {
                     DataOut.WriteInt64(theEntry);
-                    if (DataOut.BytesAvailable() < 4) //Restkapazitaet checken.
+                    if (DataOut.BytesAvailable() < 8) //Restkapazitaet checken.
                         WriteData();
                 }
 
