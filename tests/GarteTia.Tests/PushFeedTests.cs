@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using GarteTia;
 using Xunit;
@@ -139,6 +141,37 @@ namespace GarteTia.Tests
 			Assert.Equal(quotes.Last(q => q.Type == CALNENOQuoteTypes.Geld).Price, list[1].LastBid.Quote);
 			Assert.All(trends, t => Assert.Equal(t.After > t.Before ? CALNENOSymbol.QuoteTrend.Up : t.After < t.Before ? CALNENOSymbol.QuoteTrend.Down : CALNENOSymbol.QuoteTrend.Equal, t.Trend));
 			connection.Logout();
+		}
+
+		[Fact]
+		public void ABlockIsReadWholeAcrossSegmentsAndNotWhenTheConnectionDropsWithinIt()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				var request = new CALNENOPushRequest((IPEndPoint)listener.LocalEndpoint);
+				Assert.True(request.ConnectToServer());
+				using (Socket server = listener.AcceptSocket())
+				{
+					CALNENOPushBlockType blockType = CALNENOPushBlockType.Ping;
+					server.Send(new byte[] { (byte)CALNENOPushBlockType.Ask, 0, 0, 4, 0, 1 });
+					Thread.Sleep(100);
+					server.Send(new byte[] { 2, 3 });
+					Assert.True(request.ReadBlock(ref blockType));
+					Assert.Equal(CALNENOPushBlockType.Ask, blockType);
+					Assert.Equal(0x010203, request.DataIn.ReadInt32());
+
+					server.Send(new byte[] { (byte)CALNENOPushBlockType.Last, 0, 0, 20, 1, 2, 3 });
+					server.Shutdown(SocketShutdown.Send);
+					Assert.False(request.ReadBlock(ref blockType));
+				}
+				request.CloseRequest();
+			}
+			finally
+			{
+				listener.Stop();
+			}
 		}
 
 		[Fact]

@@ -70,7 +70,7 @@ namespace GarteTia.Tests
 		}
 
 		[Fact]
-		public void AnEmptyBlockEndsAList()
+		public void AnEmptyBlockEndsAListAndACutOffBlockFails()
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
@@ -86,6 +86,11 @@ namespace GarteTia.Tests
 					Assert.Equal(0x1234, request.DataIn.ReadShort());
 					Assert.False(request.ReadData());
 					Assert.Equal(0, request.DataIn.ReadResultInfo());
+
+					// a block that the closed connection cuts off is no block
+					server.Send(new byte[] { 0, 0, 0, 9, 0x12, 0x34 });
+					server.Shutdown(SocketShutdown.Send);
+					Assert.False(request.ReadData());
 				}
 				request.Close();
 			}
