@@ -103,12 +103,12 @@ namespace GarteTia
 			int result = _socket.Receive(DataIn.Buffer, 0, 4, SocketFlags.None);
 
             byte size = 0;
-            if (result == 4 && this.DataIn.ReadSize(ref size))
+            if (result > 0 && this.DataIn.ReadSize(ref size))
             {
                 if (size == 10) // Hostalive
                 {
                     
-                    if (_socket.Receive(this.DataIn.Buffer, 4, 8, SocketFlags.None) == 8)
+                    if (_socket.Receive(this.DataIn.Buffer, 4, 8, SocketFlags.None) > 0)
                     {
 
                         long dataFeedIntervall = this.DataIn.ReceivedSize;
@@ -134,7 +134,7 @@ namespace GarteTia
                 }
                 else
                 {
-                    if (_socket.Receive(this.DataIn.Buffer, 4, this.DataIn.ReceivedSize, SocketFlags.None) == this.DataIn.ReceivedSize)
+                    if (_socket.Receive(this.DataIn.Buffer, 4, this.DataIn.ReceivedSize, SocketFlags.None) > 0)
                     {
                         blockType = (CALNENOPushBlockType)size;
                         return true;

@@ -178,9 +178,9 @@ namespace GarteTia
 			DataIn.Reset();
 
 			// BlockGröße lesen
-			if (_socket.Receive(DataIn.Buffer, 4, SocketFlags.None) == 4 && DataIn.ReadSize())
+			if (_socket.Receive(DataIn.Buffer, 4, SocketFlags.None) > 0 && DataIn.ReadSize())
 			{
-				if (_socket.Receive(DataIn.Buffer, 4, DataIn.ReceivedSize, SocketFlags.None) == DataIn.ReceivedSize)
+				if (_socket.Receive(DataIn.Buffer, 4, DataIn.ReceivedSize, SocketFlags.None) > 0)
 				{
 					return true;
 				}

@@ -131,7 +131,7 @@ namespace GarteTia
 			}
 
             ReceivedBytes += totalBytes;
-            if (totalBytes == 0)
+            if (totalBytes < size)
                 return 0;
 
 			return totalBytes;
