@@ -21,7 +21,7 @@ namespace GarteTia
 		{
 			bool result = false;
 
-			string backupItemName = "";
+			string backupAddressText = "";
 			try
 			{
 				IPHostEntry host = Dns.GetHostEntry(BackupServerName);
@@ -29,18 +29,17 @@ namespace GarteTia
 				{
 					foreach (IPAddress hAdd in host.AddressList)
 					{
-						backupItemName = hAdd.ToString();
+						backupAddressText = hAdd.ToString();
 						break;
 					}
 				}
 			}
-			catch(Exception e)
+			catch(Exception)
 			{
-				e.ToString();
 			}
 
 			IPAddress backUpAddress;
-			if (IPAddress.TryParse(backupItemName, out backUpAddress))
+			if (IPAddress.TryParse(backupAddressText, out backUpAddress))
 			{
 				result = (servEndPoint.Address.Equals(backUpAddress));
 			}
@@ -91,7 +90,7 @@ namespace GarteTia
             if (allRuntimeDnsList.Count == 0)
                 return ServerEndPointResult.IPListEmpty;
 
-			string itemName = allRuntimeDnsList[0];
+			string addressText = allRuntimeDnsList[0];
 			int portNumber = 5000;
 
             bool isConnectionSet = false;
@@ -99,11 +98,11 @@ namespace GarteTia
             try
             {
                 int ipListIndex = 0;
-                var testRequest = new CALNENORequest((IPEndPoint)null);
+                var testRequest = new CALNENORequest(null);
                 while (isConnectionSet == false && ipListIndex < allRuntimeDnsList.Count)
                 {
                     IPAddress ServAdress;
-                    if (!IPAddress.TryParse(itemName, out ServAdress))
+                    if (!IPAddress.TryParse(addressText, out ServAdress))
                     {
                         return ServerEndPointResult.ConnectTestFail;
                     }
@@ -129,7 +128,7 @@ namespace GarteTia
                             portNumber = 5000;
                         }
                         if (ipListIndex < allRuntimeDnsList.Count)
-                            itemName = allRuntimeDnsList[ipListIndex];
+                            addressText = allRuntimeDnsList[ipListIndex];
                     }
                 }
             }

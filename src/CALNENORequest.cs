@@ -107,7 +107,7 @@ namespace GarteTia
 			data.Swap();
 
 			// Header senden
-			_socket.Send(data.Buffer, 24, SocketFlags.None);
+			_socket.Send(data.Buffer, CALNENORequestHeader.HeaderByteLen, SocketFlags.None);
 
             // Receive answer from server
             byte[] buffer = new byte[1];

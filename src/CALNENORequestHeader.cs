@@ -72,7 +72,7 @@ namespace GarteTia
         #endregion
 
         #region Private and Protected Members ----------------
-        private const int HeaderByteLen = 24;
+        internal const int HeaderByteLen = 24;
 
         private byte _versionHigh;
         private byte _versionLow;

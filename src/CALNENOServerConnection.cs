@@ -180,9 +180,8 @@ namespace GarteTia
             }
             LoginName = kennung;
             LoginPassword = kennwort;
-            ConnectionID = ConnectionID;
 
-            OnlineStatus = (CALNENOPushFeedOnlineStatusTypes)(SessionInfo.Valid ? (CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? 3 : 0) : 1);
+            OnlineStatus = SessionInfo.Valid ? (CALNENOConnectionHelper.IsServEndPointOnBackup(_servEndPoint) ? CALNENOPushFeedOnlineStatusTypes.OnBackup : CALNENOPushFeedOnlineStatusTypes.Online) : CALNENOPushFeedOnlineStatusTypes.Offline;
 
             if (SessionInfo.Valid)
             {

@@ -48,8 +48,8 @@ namespace GarteTia.Utilities
             var strValRead = Encoding.Unicode.GetString(readVal, 0, i);
             if (strValRead == "")
             {
-                var toSssi = Encoding.Unicode.GetBytes(strData);
-                accessor.WriteArray(0, toSssi, 0, toSssi.Length);
+                var guidBytes = Encoding.Unicode.GetBytes(strData);
+                accessor.WriteArray(0, guidBytes, 0, guidBytes.Length);
             }
             else
             {
