@@ -12,19 +12,19 @@ namespace GarteTia {
 
 		#region Watchlist Methods ----------------------------
 		public int AddList(string name, int CatalogID) {
-			int Error = -1;
+			int newListId = -1;
 
 			if (SessionInfo.Invalid)
-				Error = -1;
+				newListId = -1;
 			else {
-				OpenRequest(CALNENORequests.WatchListen, 3, false);
+				OpenRequest(CALNENORequests.WatchListen, (int)CALNENOListenRequestCommands.AddList, false);
 				DataOut.WriteString(name);
 				DataOut.WriteInt32(CatalogID);
 				WriteData();
-				Error = ReadInt32();
+				newListId = ReadInt32();
 			}
 
-			return Error;
+			return newListId;
 		}
 
 		public int RenameList(int ListID, string name) {
@@ -33,7 +33,7 @@ namespace GarteTia {
 			if (SessionInfo.Invalid)
 				Error = -1;
 			else {
-				OpenRequest(CALNENORequests.WatchListen, 4, false);
+				OpenRequest(CALNENORequests.WatchListen, (int)CALNENOListenRequestCommands.RenameList, false);
 				DataOut.WriteInt32Compress(ListID);
 				DataOut.WriteString(name);
 				WriteData();
@@ -49,7 +49,7 @@ namespace GarteTia {
 			if (SessionInfo.Invalid)
 				Error = -1;
 			else {
-				OpenRequest(CALNENORequests.WatchListen, 5, false);
+				OpenRequest(CALNENORequests.WatchListen, (int)CALNENOListenRequestCommands.DeleteList, false);
 				DataOut.WriteInt32Compress(ListID);
 				WriteData();
 				Error = ReadInt32();

@@ -106,17 +106,17 @@ namespace GarteTia {
 		}
 
 		public bool SubscribeSymbol(int symbolNo) {
-			CALNENOUserRequest _request = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
+			CALNENOUserRequest userRequest = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
 			Monitor.Enter(_SubscribedSymbols);
 			if (!_SubscribedSymbols.ContainsKey(symbolNo)) {
 				_SubscribedSymbols.Add(symbolNo, 1);
 			}
 			Monitor.Exit(_SubscribedSymbols);
-			return _request.SubscribeSymbol(symbolNo);
+			return userRequest.SubscribeSymbol(symbolNo);
 		}
 
 		public bool SubscribeSymbol(List<int> listSymbolNo) {
-			CALNENOUserRequest _request = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
+			CALNENOUserRequest userRequest = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
 			Monitor.Enter(_SubscribedSymbols);
 			foreach (int symbolNo in listSymbolNo) {
 				if (!_SubscribedSymbols.ContainsKey(symbolNo)) {
@@ -124,33 +124,33 @@ namespace GarteTia {
 				}
 			}
 			Monitor.Exit(_SubscribedSymbols);
-			return _request.SubscribeSymbol(listSymbolNo);
+			return userRequest.SubscribeSymbol(listSymbolNo);
 		}
 
 		public bool UnsubscribeSymbol(int symbolNo) {
-			CALNENOUserRequest _request = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
+			CALNENOUserRequest userRequest = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
 			Monitor.Enter(_SubscribedSymbols);
 			_SubscribedSymbols.Remove(symbolNo);
 			Monitor.Exit(_SubscribedSymbols);
-			return _request.UnsubscribeSymbol(symbolNo);
+			return userRequest.UnsubscribeSymbol(symbolNo);
 		}
 
 		public bool UnsubscribeSymbol(List<int> listSymbolNo) {
-			CALNENOUserRequest _request = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
+			CALNENOUserRequest userRequest = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
 			Monitor.Enter(_SubscribedSymbols);
 			foreach (int symbolNo in listSymbolNo) {
 				_SubscribedSymbols.Remove(symbolNo);
 			}
 			Monitor.Exit(_SubscribedSymbols);
-			return _request.UnsubscribeSymbol(listSymbolNo);
+			return userRequest.UnsubscribeSymbol(listSymbolNo);
 		}
 
 		public bool UnsubscribeAllSymbols() {
-			CALNENOUserRequest _request = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
+			CALNENOUserRequest userRequest = new CALNENOUserRequest(_sessionInfo, _servEndPoint);
 			Monitor.Enter(_SubscribedSymbols);
 			_SubscribedSymbols.Clear();
 			Monitor.Exit(_SubscribedSymbols);
-			return _request.UnsubscribeAllSymbols();
+			return userRequest.UnsubscribeAllSymbols();
 		}
 
 		private static void FeedProc(object context) {
@@ -165,7 +165,7 @@ namespace GarteTia {
 						if (_returnedQuoteMessages.Count < 10000) {
 							CALNENOQuoteTickMessage tm = qtm as CALNENOQuoteTickMessage;
 							if (tm != null && tm.QuoteType != CALNENOQuoteTypes.Indikativ) {
-								_returnedQuoteMessages.Add(qtm as CALNENOQuoteTickMessage);
+								_returnedQuoteMessages.Add(tm);
 							}
 						}
 					}
@@ -192,7 +192,7 @@ namespace GarteTia {
 		}
 
 		private void DoFeedWork() {
-			CALNENOPushBlockType receivedMessage = CALNENOPushBlockType.Last;
+			CALNENOPushBlockType blockType = CALNENOPushBlockType.Last;
 
 			this.Connected = true;
 			try {
@@ -379,7 +379,7 @@ namespace GarteTia {
 						}
 					}
 
-					while (_run && (_request != null) && (_request.ReadBlock(ref receivedMessage))) {
+					while (_run && (_request != null) && (_request.ReadBlock(ref blockType))) {
 						if (!firstOnlineStatusMessage) {
 							try {
 								if (_serverConnection.IsAlive) {
@@ -396,7 +396,7 @@ namespace GarteTia {
 
 						DateTime returnTime = DateTime.MinValue;
 
-						switch (receivedMessage) {
+						switch (blockType) {
 							case CALNENOPushBlockType.Last:
 							case CALNENOPushBlockType.Ask:
 							case CALNENOPushBlockType.Bid:
@@ -407,7 +407,7 @@ namespace GarteTia {
 									_returnedQuoteMessages.TryTake(out quoteTickMessage);
 									DateTime lastEmittedTimestamp = returnTime;
 									CALNENOQuoteTypes qt = CALNENOQuoteTypes.Bezahlt;
-									switch (receivedMessage) {
+									switch (blockType) {
 										case CALNENOPushBlockType.Last: qt = CALNENOQuoteTypes.Bezahlt; break;
 										case CALNENOPushBlockType.Ask: qt = CALNENOQuoteTypes.Brief; break;
 										case CALNENOPushBlockType.Bid: qt = CALNENOQuoteTypes.Geld; break;
@@ -444,7 +444,7 @@ namespace GarteTia {
 									_returnedMarketDepthMessages.TryTake(out marketDepthMessage);
 									DateTime lastEmittedTimestamp = returnTime;
 									CALNENOQuoteTypes qt = CALNENOQuoteTypes.Brief;
-									switch (receivedMessage) {
+									switch (blockType) {
 										case CALNENOPushBlockType.BestBid: qt = CALNENOQuoteTypes.Geld; break;
 									}
 									while (_request.ReadMarketDepthMessage(_serverDate, qt, ref marketDepthMessage, lastEmittedTimestamp)) {

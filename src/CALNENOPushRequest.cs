@@ -36,7 +36,7 @@ namespace GarteTia
 
 		private void DoInit(CALNENOSessionInfo sessionInfo)
 		{
-			this.SystemVersion = 13;	// = SystemVersionDotNet
+			this.SystemVersion = SystemVersionDotNet;
 			this.SessionInfo = sessionInfo;			
 			this.DataIn = new CALNENODataInputStream();
 			this.DataOut = new CALNENODataOutputStream();
@@ -102,10 +102,10 @@ namespace GarteTia
 			// BlockGröße lesen
 			int result = _socket.Receive(DataIn.Buffer, 0, 4, SocketFlags.None);
 
-            byte size = 0;
-            if (result > 0 && this.DataIn.ReadSize(ref size))
+            byte blockTypeCode = 0;
+            if (result > 0 && this.DataIn.ReadSize(ref blockTypeCode))
             {
-                if (size == 10) // Hostalive
+                if (blockTypeCode == (byte)CALNENOPushBlockType.Ping) // Hostalive
                 {
                     
                     if (_socket.Receive(this.DataIn.Buffer, 4, 8, SocketFlags.None) > 0)
@@ -136,7 +136,7 @@ namespace GarteTia
                 {
                     if (_socket.Receive(this.DataIn.Buffer, 4, this.DataIn.ReceivedSize, SocketFlags.None) > 0)
                     {
-                        blockType = (CALNENOPushBlockType)size;
+                        blockType = (CALNENOPushBlockType)blockTypeCode;
                         return true;
                     }
                 }
@@ -342,9 +342,9 @@ namespace GarteTia
 			{
 				// Datenlesen
 				CALNENONews msg = new CALNENONews();
-				long lpTime = DataIn.ReadInt32Compress();
 				long lpDate = DataIn.ReadInt32Compress();
-				msg.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpTime, lpDate);
+				long lpTime = DataIn.ReadInt32Compress();
+				msg.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
 				msg.Id = DataIn.ReadInt32Compress();
 				msg.Subscriptions = new List<long>();
 				BitFieldConverter.FillListFromBitNumbers(msg.Subscriptions, DataIn.ReadUInt64(), 0);
@@ -547,7 +547,7 @@ namespace GarteTia
 			return false;
 		}
 
-        public bool ReadKorrekturSignatur(ref int intValue, ref CALNENOPushCorrectionType artValue, ref int intValue2)
+        public bool ReadKorrekturSignatur(ref int symbolNo, ref CALNENOPushCorrectionType correctionType, ref int correctionValue)
 		{
 			if ( ! this.DataIn.DataAvailable())
 			{
@@ -557,12 +557,12 @@ namespace GarteTia
 			try
 			{
 				// Lese korrektur
-				intValue = DataIn.ReadInt32Compress();
-				artValue = (CALNENOPushCorrectionType)DataIn.ReadByte();
-				if ( artValue == CALNENOPushCorrectionType.UPC)
-					intValue2 = DataIn.ReadByte();
+				symbolNo = DataIn.ReadInt32Compress();
+				correctionType = (CALNENOPushCorrectionType)DataIn.ReadByte();
+				if ( correctionType == CALNENOPushCorrectionType.UPC)
+					correctionValue = DataIn.ReadByte();
 				else
-					intValue2 = DataIn.ReadInt32Compress();
+					correctionValue = DataIn.ReadInt32Compress();
 
 				return true;
 			}
@@ -635,7 +635,7 @@ namespace GarteTia
 			return false;
 		}
 
-        public bool ReadAuctionTickMessage(DateTime serverDate, ref CALNENOAuctionTickMessage quoteTickMessage, DateTime lastDateTime)
+        public bool ReadAuctionTickMessage(DateTime serverDate, ref CALNENOAuctionTickMessage auctionTickMessage, DateTime lastDateTime)
 		{
 
 			if ( !this.DataIn.DataAvailable())
@@ -654,13 +654,13 @@ namespace GarteTia
 
 					CALNENOAuctionTickMessage message = null;
 
-					if (quoteTickMessage == null)
+					if (auctionTickMessage == null)
 					{
 						message = new CALNENOAuctionTickMessage();
 					}
 					else
 					{
-						message = quoteTickMessage;
+						message = auctionTickMessage;
 					}
 
 					CALNENOQuoteTick quoteTick = new CALNENOQuoteTick();
@@ -695,7 +695,7 @@ namespace GarteTia
 						quoteTick.Volume = 0;
 
 					message.QuoteTick = quoteTick;
-					quoteTickMessage = message;
+					auctionTickMessage = message;
 
 					return true;
 				}
