@@ -82,7 +82,7 @@ namespace GarteTia {
 				brokerLst.dummy1 = DataIn.ReadInt32();
 				brokerLst.dummy2 = DataIn.ReadInt32();
 				brokerLst.dummy3 = DataIn.ReadInt32();
-				brokerLst.OrdeSide = DataIn.ReadInt32();
+				brokerLst.OrderSide = DataIn.ReadInt32();
 				brokerLst.StueckExecuted = DataIn.ReadDouble();
 				brokerLst.KursExecuted = DataIn.ReadDouble();
 				brokerLst.StueckNominal = DataIn.ReadDouble();

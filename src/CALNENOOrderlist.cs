@@ -100,7 +100,7 @@ namespace GarteTia
         // dummy3
         public long dummy3 { get; set; }
         // Side
-        public long OrdeSide { get; set; }
+        public long OrderSide { get; set; }
         // StueckExecuted
         public double StueckExecuted { get; set; }
         // KursExecuted
@@ -740,7 +740,7 @@ namespace GarteTia
             return trend;
         }
 
-        public byte[] MiniChartData = new byte[30];
+        public byte[] MiniChartData = new byte[CALNENOConstant.WatchListByteLen4MiniChart];
 
         public QuoteTickUpdateResult HandleCALNENOQuoteTickMessage(CALNENOQuoteTickMessage calnenoPushFeedQuoteMessage)
         {

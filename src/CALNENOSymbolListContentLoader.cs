@@ -62,11 +62,7 @@ namespace GarteTia
         // ------------------------------------------------------------------------
         public CALNENOSymbol GetNextSymbol()
         {
-            CALNENOSymbol result;
-            result = (Request.GetNextSymbol());
-            if (result != null)
-                return result;
-            return null;
+            return Request.GetNextSymbol();
         }
 
         // ------------------------------------------------------------------------
@@ -153,16 +149,16 @@ namespace GarteTia
                 NumberStyles ns = NumberStyles.AllowDecimalPoint;
                 CultureInfo provider = CultureInfo.CreateSpecificCulture("de-DE");
 
-                string arrBasis = "";
-                string basword = "";
-                string basxui = "";
+                string basisWpkSearchText = "";
+                string frankfurtSymbol = "";
+                string xetraSymbol = "";
                 string WPK2add;
                 string WPK2used = "";
                 result.BasisEntries = new CALNENOSymbolList();
                 
                 for(int i=0; i < result.Matrix.Count; i+=34)
                 {
-                    arrBasis = "";
+                    basisWpkSearchText = "";
                     for (int j=0; j < 34 && (i+j) < result.Matrix.Count; j++)
                     { 
                         WPK2add = result.Matrix[i+j].WPKBAS;
@@ -170,31 +166,31 @@ namespace GarteTia
 
                         if(!WPK2used.Contains(WPK2add))
                         { 
-                            arrBasis += WPK2add ;
+                            basisWpkSearchText += WPK2add ;
                             WPK2used += WPK2add;
                         }
                     }
 
-                    if (arrBasis.Length > 0) { 
+                    if (basisWpkSearchText.Length > 0) { 
 
-                        this.BeginSymbolSearch(CALNENOSearchTypes.WPKMultiSearch, arrBasis);
+                        this.BeginSymbolSearch(CALNENOSearchTypes.WPKMultiSearch, basisWpkSearchText);
                         CALNENOSymbol sm;
                         while (GetNextSymbol(out sm))
                         {
                             result.BasisEntries.Add(sm);
                             if (sm.Exchange == 9) //xetra
-                                basxui = sm.SymbolString;
+                                xetraSymbol = sm.SymbolString;
                             if (sm.Exchange == 4) //xfra
-                                basword = sm.SymbolString;
+                                frankfurtSymbol = sm.SymbolString;
                         }
                     }
                 }
 
-                if(basword.Length == 0 && basxui.Length != 0)
+                if(frankfurtSymbol.Length == 0 && xetraSymbol.Length != 0)
                 { //not found in frankfurt
 
-                    basxui = basxui.Replace(".ETR", ".FFM" );
-                    this.BeginSymbolSearch(CALNENOSearchTypes.Symbol_Equal, basxui);
+                    xetraSymbol = xetraSymbol.Replace(".ETR", ".FFM" );
+                    this.BeginSymbolSearch(CALNENOSearchTypes.Symbol_Equal, xetraSymbol);
                     CALNENOSymbol sm;
                     while (GetNextSymbol(out sm))
                     {
@@ -202,10 +198,10 @@ namespace GarteTia
                     }
                 }
                 
-                if(basword.Length != 0 && basxui.Length == 0 )
+                if(frankfurtSymbol.Length != 0 && xetraSymbol.Length == 0 )
                 { //not found in xetra
-                    basword = basword.Replace(".FFM", ".ETR");
-                    this.BeginSymbolSearch(CALNENOSearchTypes.Symbol_Equal, basword);
+                    frankfurtSymbol = frankfurtSymbol.Replace(".FFM", ".ETR");
+                    this.BeginSymbolSearch(CALNENOSearchTypes.Symbol_Equal, frankfurtSymbol);
                     CALNENOSymbol sm;
                     while (GetNextSymbol(out sm))
                     {
@@ -275,57 +271,57 @@ namespace GarteTia
                     {
                         CALNENOSymbol tsm = warrents[wt];
                         string[] spr = tsm.SymbolString.Split('.');
-                        float sp2;
-                        if (spr[0] == matrixEntry.WPKVWD && float.TryParse(spr[2].Replace('_', ','), ns, provider, out sp2))
+                        float strikePrice;
+                        if (spr[0] == matrixEntry.WPKVWD && float.TryParse(spr[2].Replace('_', ','), ns, provider, out strikePrice))
                         {
-                            string tpkwprg = spr[3];
-                            char[] tpkwpr = tpkwprg.ToCharArray();
-                            int[] numbersfrom = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };
+                            string expiryCode = spr[3];
+                            char[] expiryChars = expiryCode.ToCharArray();
+                            int[] monthOfLetter = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };
                             
                             //Number
-                            int year = (tpkwpr[0] - 48);
+                            int year = (expiryChars[0] - '0');
 
                             if (year < DateTime.Now.Year % 10 - 1)
                             {//On this Year
                                 year += 10;
                             }
 
-                            year += (int)(DateTime.Now.Year / 10) * 10;
+                            year += DateTime.Now.Year / 10 * 10;
                             int month = 0;
-                            if (tpkwpr[1] - 65 >= 0)
+                            if (expiryChars[1] - 'A' >= 0)
                             {
-                                month = numbersfrom[tpkwpr[1] - 65];
+                                month = monthOfLetter[expiryChars[1] - 'A'];
                             }
 
-                            bool put = (tpkwpr[1] - 65) > 11;
+                            bool put = (expiryChars[1] - 'A') > 11;
                             
-                            int osp = 0;
+                            int optionsSequenceNo = 0;
                             
-                            if (tpkwprg.Length > 2 && tpkwpr[2] == '_')
+                            if (expiryCode.Length > 2 && expiryChars[2] == '_')
                             {
-                                osp = (tpkwpr[3] - 48);
+                                optionsSequenceNo = (expiryChars[3] - '0');
                             }
                             
                             if (tsm.Exchange == 142) //Wiener Boerse
-                                sp2 = (float)sp2 / (float)100;
+                                strikePrice = strikePrice / 100;
                             
                             DateTime terminationDate = new DateTime(year, month, 1);
 
                             if ((terminationDate - DateTime.Now.Date).Days > -30)
                             {
                                 CALNENOOptionsMatrixElement element = new CALNENOOptionsMatrixElement();
-                                element.StrikePrice = sp2;
+                                element.StrikePrice = strikePrice;
                                 element.TerminationDate = terminationDate;
-                                element.OptionsSequenceNo = osp;
+                                element.OptionsSequenceNo = optionsSequenceNo;
                                 tsm.WarrentType = put ? CALNENOWarrtentType.Put : CALNENOWarrtentType.Call;
-                                tsm.SubscriptionPrice = sp2;
+                                tsm.SubscriptionPrice = strikePrice;
 
                                 bool fnd = false;
                                 int ent = -1;
                                 for (int ele = 0; !fnd && ele < matrixEntry.OptionsMatrixElements.Count; ele++)
                                 {
-                                    CALNENOOptionsMatrixElement empty = matrixEntry.OptionsMatrixElements[ele];
-                                    if (element.Compare(empty) == 0)
+                                    CALNENOOptionsMatrixElement existingElement = matrixEntry.OptionsMatrixElements[ele];
+                                    if (element.Compare(existingElement) == 0)
                                     {
                                         fnd = true;
                                         ent = ele;
@@ -366,7 +362,7 @@ namespace GarteTia
         // ------------------------------------------------------------------------
         internal bool DoOptiemaatRequest()
         {
-            return _request.DoOpiemaatRequest();
+            return _request.DoOptiemaatRequest();
         }
 
         // ------------------------------------------------------------------------

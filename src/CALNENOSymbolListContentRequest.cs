@@ -128,12 +128,12 @@ namespace GarteTia
                 {
                     while (DataIn.DataAvailable())
                     {
-                        CALNENOOptionsMatrixEntry think = new CALNENOOptionsMatrixEntry();
-                        think.WPKBAS = DataIn.ReadString(12);
-                        think.WPKVWD = DataIn.ReadString(12);
-                        think.SYM = DataIn.ReadString(12);
-                        think.SYM_EX = DataIn.ReadString(41);
-                        OMElementList.Add(think);
+                        CALNENOOptionsMatrixEntry entry = new CALNENOOptionsMatrixEntry();
+                        entry.WPKBAS = DataIn.ReadString(CALNENOConstant.WPKSize);
+                        entry.WPKVWD = DataIn.ReadString(CALNENOConstant.WPKSize);
+                        entry.SYM = DataIn.ReadString(12);
+                        entry.SYM_EX = DataIn.ReadString(41);
+                        OMElementList.Add(entry);
                     }
                 }
 
@@ -620,7 +620,7 @@ namespace GarteTia
                 default:
                     {
                         OpenRequest(CALNENORequests.WPSuche, (int)CALNENOSymbolListeContentRequestCommands.SearchSymbols, false);
-                        DataOut.WriteByte((byte)0);
+                        DataOut.WriteByte(0);
                         DataOut.WriteShort((Int16)calnenoSearchRecord.SecurityType);
                         DataOut.WriteShort((Int16)calnenoSearchRecord.Exchange);
                         DataOut.WriteString(calnenoSearchRecord.Term);
@@ -667,10 +667,10 @@ namespace GarteTia
                 }
                 else
                 {
-                    CALNENOQuoteTick tempVariable = newSymbolPriceUpdate.Trade;
-                    tempVariable.Volume = -tempVariable.Volume;
+                    CALNENOQuoteTick trade = newSymbolPriceUpdate.Trade;
+                    trade.Volume = -trade.Volume;
 
-                    switch (tempVariable.Volume % 10)
+                    switch (trade.Volume % 10)
                     {
                         case 1:
                             newSymbolPriceUpdate.LastTradeUpdateType = CALNENOLastTradeUpdateTypes.VolaBreak;
@@ -694,16 +694,16 @@ namespace GarteTia
                             newSymbolPriceUpdate.LastTradeUpdateType = CALNENOLastTradeUpdateTypes.Last;
                             break;
                     }
-                    if (tempVariable.Volume > 10)
+                    if (trade.Volume > 10)
                     {
-                        tempVariable.Volume = tempVariable.Volume / 10;
+                        trade.Volume = trade.Volume / 10;
                     }
                     else
                     {
-                        tempVariable.Volume = 0;
+                        trade.Volume = 0;
                     }
 
-                    newSymbolPriceUpdate.Trade = tempVariable;
+                    newSymbolPriceUpdate.Trade = trade;
                 }
 
                 newSymbolPriceUpdate.Ask = DataIn.ReadTick(changeDate);
@@ -752,7 +752,7 @@ namespace GarteTia
             return sendResult;
         }
 
-        internal bool DoOpiemaatRequest()
+        internal bool DoOptiemaatRequest()
         {
             OpenRequest(CALNENORequests.WPSuche, 200, false);
 
@@ -1059,7 +1059,7 @@ namespace GarteTia
             }
             else
             {
-                OpenRequest(CALNENORequests.Watch, (int)CALNENOSymbolListeContentRequestCommands.DeleteEntryFromList, false);
+                OpenRequest(CALNENORequests.Watch, (int)CALNENOWatchListeContentRequestCommands.DeleteEntryFromList, false);
 
                 DataOut.WriteInt32Compress(listenId);
                 WriteData();
@@ -1091,7 +1091,7 @@ namespace GarteTia
             }
             else
             {
-                OpenRequest(CALNENORequests.Watch, (int)CALNENOSymbolListeContentRequestCommands.DeleteEntryFromList, false);
+                OpenRequest(CALNENORequests.Watch, (int)CALNENOWatchListeContentRequestCommands.DeleteEntryFromList, false);
 
                 DataOut.WriteInt32Compress(listenId);
 

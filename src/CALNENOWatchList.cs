@@ -32,7 +32,7 @@ namespace GarteTia
 		{
 			bool resProc = false;
 			int newID = 0;
-			CALNENOWatchList catalogItem = null;
+			CALNENOWatchList watchList = null;
 
 			//new name already exists?
 			if (this.Values.FirstOrDefault(x => x.Name == NewName) == null)
@@ -45,18 +45,18 @@ namespace GarteTia
 				}
 				if (resProc)
 				{
-					catalogItem = new CALNENOWatchList
+					watchList = new CALNENOWatchList
 					{
 						Id = newID,
 						Name = NewName,
-						Flags = (uint)(CatalogID == 0 ? 0 : (uint)WatchListFlags.CALNENO_LISTEN_FLAG_SHOW_IN_TREE_VIEW),
+						Flags = CatalogID == 0 ? 0 : (uint)WatchListFlags.CALNENO_LISTEN_FLAG_SHOW_IN_TREE_VIEW,
 						KatalogID = CatalogID,
 						_connection = new WeakReference(_connection.Target as CALNENOServerConnection)
 					};
-					this.Add(catalogItem.Id, catalogItem);
+					this.Add(watchList.Id, watchList);
 				}
 			}
-			return catalogItem;
+			return watchList;
 		}
 
 		public bool DeleteWatchList(int Id)
