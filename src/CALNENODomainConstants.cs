@@ -512,7 +512,7 @@ internal enum CALNENOUserObjectsRequestCommands
 /// </summary>
 internal enum CALNENOUserRequestCommands // 1
 {
-    Emtpy = 0,
+    Empty = 0,
     SubscribeSymbol = 0x03,
     ChangeEMailMobil = 0x04,
     SubscribeSymbolList = 0x07,

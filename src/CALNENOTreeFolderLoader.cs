@@ -38,7 +38,7 @@ namespace GarteTia
 		/// </summary>
 		/// <param name="treeFolder">Optionale Benutzerdaten</param>
 		/// <returns>Ein Erfolgswert</returns>
-		public bool GetNextTreeStruct(out CALNENOTreeFolder treeFolder)
+		public bool GetNextFolder(out CALNENOTreeFolder treeFolder)
 		{
 			treeFolder = _request.GetNextNodeEntry();
 			return treeFolder != null;

@@ -76,7 +76,7 @@ internal class CALNENOTreeFolderRequest : CALNENORequest
             DataOut.WriteInt32((int)treeFolder.TreeType);
             WriteData();
             long l = ReadInt64();
-            ret = l > 0 ? true : false;
+            ret = l > 0;
             if (ret)
             {
                 treeFolder.NodeId = l;

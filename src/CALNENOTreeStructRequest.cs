@@ -85,7 +85,7 @@ internal class CALNENOTreeStructRequest : CALNENORequest
             DataOut.WriteInt64(treeEntry.Tag);
             WriteData();
             long l = ReadInt64();
-            ret = l > 0 ? true : false;
+            ret = l > 0;
             if (ret)
             {
                 treeEntry.Id = l;

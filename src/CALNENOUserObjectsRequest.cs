@@ -158,7 +158,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
                 }
             }
             long l = ReadInt64();
-            ret = l > 0 ? true : false;
+            ret = l > 0;
             if (ret)
             {
                 userObject.Id = l;
@@ -234,9 +234,9 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
         {
             OpenRequest(CALNENORequests.UserObjects, (int)CALNENOUserObjectsRequestCommands.AddObjectAndTreeBulk, false);
             WriteInt32(userObjectList.Count);
-            for (int nameCount = 0; nameCount < userObjectList.Count; nameCount++)
+            for (int index = 0; index < userObjectList.Count; index++)
             {
-                CALNENOUserObject userObject = userObjectList[nameCount];
+                CALNENOUserObject userObject = userObjectList[index];
                 DataOut.WriteString(userObject.Name);
                 DataOut.WriteInt32((int)userObject.ObjectTypeId);
                 DataOut.WriteInt64(userObject.Tag);
@@ -259,7 +259,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
                         offset += length;
                     }
                 }
-                CALNENOTreeEntry treeEntry = (CALNENOTreeEntry)treeEntryList[nameCount];
+                CALNENOTreeEntry treeEntry = treeEntryList[index];
                 DataOut.WriteInt32((int)treeEntry.TreeTypeId);
                 DataOut.WriteInt32((int)treeEntry.ItemTypeId);
                 DataOut.WriteInt64(treeEntry.ParentId);
@@ -269,15 +269,12 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
                 WriteData();
             }
 
-            int i;
-
-            for (i = 0; i < userObjectList.Count; i++)
+            for (int i = 0; i < userObjectList.Count; i++)
             {
                 int j = ReadInt32();
-                CALNENOUserObject userObject = (CALNENOUserObject)userObjectList[j];
-                long l = ReadInt64();
-                userObject.Id = l;
-                CALNENOTreeEntry treeEntry = (CALNENOTreeEntry)treeEntryList[j];
+                CALNENOUserObject userObject = userObjectList[j];
+                userObject.Id = ReadInt64();
+                CALNENOTreeEntry treeEntry = treeEntryList[j];
                 treeEntry.Id = ReadInt64();
             }
             ret = true;

@@ -9,7 +9,7 @@ namespace GarteTia
     internal class CALNENOUserRequest : CALNENORequest
     {
         private String DeveloperID;
-        public int LanguageId = 7;
+        public int LanguageId = (int)CALNENOClientLanguages.German;
 
         public CALNENOUserRequest(System.Net.IPEndPoint servEndPoint, string aDeveloperID)
             : base(servEndPoint)
@@ -26,9 +26,7 @@ namespace GarteTia
         private string BuildLoginVersionInfo()
         {
             string userAssemblyInfo = Assembly.GetExecutingAssembly().GetName().Version.ToString() + ";";
-            CALNENOClientSignature clientSignature = CALNENOClientSignature.Invalid;
-
-            clientSignature = CALNENOClientSignature.AgenaTrader;
+            CALNENOClientSignature clientSignature = CALNENOClientSignature.AgenaTrader;
 
             userAssemblyInfo += ((int)clientSignature).ToString() + ";";
             userAssemblyInfo += "NULL";
@@ -183,7 +181,7 @@ namespace GarteTia
 
         public void WatchDogRequest()
         {
-            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Emtpy, false);
+            OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Empty, false);
             try
             {
                 ReadData();
@@ -279,7 +277,7 @@ namespace GarteTia
 
         public bool LoadSystemLists(out Dictionary<long, CALNENOExchange> exchanges, out Dictionary<long, CALNENOCountry> countries,
           out Dictionary<long, CALNENOIssuer> issuers, out Dictionary<long, CALNENONewsSubscription> newsSubscriptions, out Dictionary<long, CALNENOSecurityType> securityTypes,
-          out Dictionary<long, CALNENOBranch> branches, out Dictionary<long, CALNENOFondSegment> fondSegments, out Dictionary<long, CALNENOAssetManagementCompany> assetManagementCompanies, out Dictionary<long, CALNENOAssetManagementField> anlagegebiete, out Dictionary<long, CALNENONewsCategory> newsCatetories)
+          out Dictionary<long, CALNENOBranch> branches, out Dictionary<long, CALNENOFondSegment> fondSegments, out Dictionary<long, CALNENOAssetManagementCompany> assetManagementCompanies, out Dictionary<long, CALNENOAssetManagementField> anlagegebiete, out Dictionary<long, CALNENONewsCategory> newsCategories)
         {
             try
             {
@@ -369,8 +367,8 @@ namespace GarteTia
                         newsSubscriptions.Add(newsSubscription.Id, newsSubscription);
                     }
 
-                newsCatetories = new Dictionary<long, CALNENONewsCategory>();
-                newsCatetories.Add(0, new CALNENONewsCategory { Id = 0, Name = "", Flags = 0 });
+                newsCategories = new Dictionary<long, CALNENONewsCategory>();
+                newsCategories.Add(0, new CALNENONewsCategory { Id = 0, Name = "", Flags = 0 });
                 while (ReadData())
                     while (DataIn.DataAvailable())
                     {
@@ -385,7 +383,7 @@ namespace GarteTia
                             newsCategory.Id = (long)newsCategory.Flags;
 
                         newsCategory.Name = DataIn.ReadString(CALNENOConstant.ObjectNameSize);
-                        newsCatetories.Add(newsCategory.Id, newsCategory);
+                        newsCategories.Add(newsCategory.Id, newsCategory);
                     }
 
                 while (ReadData())
@@ -471,7 +469,7 @@ namespace GarteTia
             fondSegments = null;
             assetManagementCompanies = null;
             anlagegebiete = null;
-            newsCatetories = null;
+            newsCategories = null;
             return false;
         } // LoadSystemLists
 

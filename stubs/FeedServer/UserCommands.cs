@@ -7,7 +7,7 @@ namespace FeedServer
 {
 	public static class UserCommands
 	{
-		public const byte Emtpy = 0, ChangeEMailMobil = 4, Logout = 15, LoadUserLists = 20, PreLogin = 43, Login = 120,
+		public const byte Empty = 0, ChangeEMailMobil = 4, Logout = 15, LoadUserLists = 20, PreLogin = 43, Login = 120,
 			GetUserInfo = 124, LoadSystemLists = 125;
 
 		public static void Serve(Connection c)
@@ -21,7 +21,7 @@ namespace FeedServer
 						Store.Sessions.Remove(c.SessionId);
 					c.Send(new BlockWriter().WriteInt32(0));
 					break;
-				case Emtpy: c.Send(new BlockWriter().WriteInt32(0)); break;
+				case Empty: c.Send(new BlockWriter().WriteInt32(0)); break;
 				case GetUserInfo: ServeUserInfo(c); break;
 				case LoadSystemLists: ServeSystemLists(c); break;
 				case LoadUserLists: ServeUserLists(c); break;

@@ -91,12 +91,12 @@ namespace GarteTia.Tests
 			CALNENOServerConnection connection = _server.Login();
 			var session = new CALNENOSessionInfo { SessionID = connection.SessionInfo.SessionID, SessionSignature = connection.SessionInfo.SessionSignature };
 			var request = new CALNENORequest(session, connection._servEndPoint);
-			Assert.True(request.OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Emtpy));
+			Assert.True(request.OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Empty));
 			Assert.True(request.ReadData());
 			Assert.Equal(0, request.DataIn.ReadInt32());
 
 			connection.Logout();
-			Assert.True(request.OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Emtpy));
+			Assert.True(request.OpenRequest(CALNENORequests.User, (int)CALNENOUserRequestCommands.Empty));
 			Assert.False(request.ReadData());
 			request.Close();
 		}
