@@ -47,9 +47,9 @@ namespace GarteTia
             return this.Request.Delete(limitId);
         }
 
-        public bool Delete(List<int> limitList)
+        public bool Delete(List<int> limitIds)
         {
-            return this.Request.Delete(limitList);
+            return this.Request.Delete(limitIds);
         }
     }
 }

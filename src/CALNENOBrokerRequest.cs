@@ -6,17 +6,17 @@ namespace GarteTia {
         public string LastError { get; private set; }
 
 
-		CALNENOSessionInfo m_iUserNr;
-		public CALNENOBrokerRequest(CALNENOSessionInfo usernr, System.Net.IPEndPoint servEndPoint)
-			: base (usernr, servEndPoint) {
-			m_iUserNr = usernr;
+		CALNENOSessionInfo _sessionInfo;
+		public CALNENOBrokerRequest(CALNENOSessionInfo sessionInfo, System.Net.IPEndPoint servEndPoint)
+			: base (sessionInfo, servEndPoint) {
+			_sessionInfo = sessionInfo;
 		}
 
 		private bool ReadData(ref CALNENOBrokerlist brokerLst) {
 			if (DataIn.DataAvailable()) {
-				Int32 quotecountTime = 0;
-				double quoteCountPrice = 0;
-				Int64 quoteCountQuantity = 0;
+				Int32 zeit = 0;
+				double kurs = 0;
+				Int64 volume = 0;
 				Byte[] chartdata = new Byte[(int)CALNENOConstant.CALNENOPapertraderChartDataLength];
 
 				brokerLst.SymbolNo = DataIn.ReadInt32();
@@ -38,29 +38,29 @@ namespace GarteTia {
 						brokerLst.Kurse[i] = chartdata[i];
 					}
 
-					quotecountTime = 0;
-					quoteCountPrice = 0;
-					quoteCountQuantity = 0;
-					DataIn.ReadTick(ref quotecountTime, ref quoteCountPrice, ref quoteCountQuantity);
-					brokerLst.BezahltZeit = quotecountTime;
-					brokerLst.BezahltKurs = quoteCountPrice;
-					brokerLst.BezahltVolume = quoteCountQuantity;
+					zeit = 0;
+					kurs = 0;
+					volume = 0;
+					DataIn.ReadTick(ref zeit, ref kurs, ref volume);
+					brokerLst.BezahltZeit = zeit;
+					brokerLst.BezahltKurs = kurs;
+					brokerLst.BezahltVolume = volume;
 
-					quotecountTime = 0;
-					quoteCountPrice = 0;
-					quoteCountQuantity = 0;
-					DataIn.ReadTick(ref quotecountTime, ref quoteCountPrice, ref quoteCountQuantity);
-					brokerLst.BriefZeit = quotecountTime;
-					brokerLst.BriefKurs = quoteCountPrice;
-					brokerLst.BriefVolume = quoteCountQuantity;
+					zeit = 0;
+					kurs = 0;
+					volume = 0;
+					DataIn.ReadTick(ref zeit, ref kurs, ref volume);
+					brokerLst.BriefZeit = zeit;
+					brokerLst.BriefKurs = kurs;
+					brokerLst.BriefVolume = volume;
 
-					quotecountTime = 0;
-					quoteCountPrice = 0;
-					quoteCountQuantity = 0;
-					DataIn.ReadTick(ref quotecountTime, ref quoteCountPrice, ref quoteCountQuantity);
-					brokerLst.GeldZeit = quotecountTime;
-					brokerLst.GeldKurs = quoteCountPrice;
-					brokerLst.GeldVolume = quoteCountQuantity;
+					zeit = 0;
+					kurs = 0;
+					volume = 0;
+					DataIn.ReadTick(ref zeit, ref kurs, ref volume);
+					brokerLst.GeldZeit = zeit;
+					brokerLst.GeldKurs = kurs;
+					brokerLst.GeldVolume = volume;
 
 					brokerLst.Volume = DataIn.ReadInt32();
 					brokerLst.Open = DataIn.ReadFloat();

@@ -1,22 +1,20 @@
 using System;
 using System.Net;
 
-using GarteTia;
-
 namespace GarteTia
 {
     internal class CALNENODepotRequest : CALNENORequest
     {
         #region fields
-        private CALNENOSessionInfo m_iUserNr;
+        private CALNENOSessionInfo _sessionInfo;
         public String LastError { get; private set; }
         #endregion
 
         #region Construction
-        public CALNENODepotRequest(CALNENOSessionInfo usernr, IPEndPoint servEndPoint)
-            : base(usernr, servEndPoint)
+        public CALNENODepotRequest(CALNENOSessionInfo sessionInfo, IPEndPoint servEndPoint)
+            : base(sessionInfo, servEndPoint)
         {
-            m_iUserNr = usernr;
+            _sessionInfo = sessionInfo;
             VersionHigh = 6;
             VersionLow = 91;
         }

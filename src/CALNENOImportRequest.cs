@@ -34,7 +34,7 @@ namespace GarteTia
                 return false;
             }
             
-            this.OpenRequest(CALNENORequests.ServerCommand, 130, false);
+            this.OpenRequest(CALNENORequests.ServerCommand, (int)ImportRequestCommands.WatchlistsImport, false);
             this.WriteData();
 
             return (this.ReadInt64() == 1);

@@ -94,13 +94,13 @@ namespace GarteTia
             return (ReadInt32() == 0);
         }
 
-        public bool Delete(List<int> limitList)
+        public bool Delete(List<int> limitIds)
         {
             this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.Delete, false);
 
-            foreach (int limit in limitList)
+            foreach (int limitId in limitIds)
             {
-                this.DataOut.WriteInt64(limit);
+                this.DataOut.WriteInt64(limitId);
                 this.WriteData();
             }
             

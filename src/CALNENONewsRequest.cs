@@ -90,8 +90,7 @@ namespace GarteTia
 
                 foreach (long newsnr in arrNewsNr)
                 {
-                    int rNewsnr = (int)newsnr;
-                    this.DataOut.WriteInt32Compress(rNewsnr);
+                    this.DataOut.WriteInt32Compress((int)newsnr);
 
                     if (this.DataOut.BytesAvailable() < 4)
                     {
@@ -132,8 +131,7 @@ namespace GarteTia
 
                     for (int i = 0; i < number; i++)
                     {
-                        String symbol = this.DataIn.ReadString(CALNENOConstant.SymbolSize);
-                        news.Symbols.Add(symbol);
+                        news.Symbols.Add(this.DataIn.ReadString(CALNENOConstant.SymbolSize));
                     }
 
                     news.Headline = this.DataIn.ReadString(CALNENOConstant.NewsHeadlineSize);
