@@ -17,24 +17,24 @@ namespace GarteTia {
 				Int32 zeit = 0;
 				double kurs = 0;
 				Int64 volume = 0;
-				Byte[] chartdata = new Byte[(int)CALNENOConstant.CALNENOPapertraderChartDataLength];
+				Byte[] chartdata = new Byte[CALNENOConstant.CALNENOPapertraderChartDataLength];
 
 				brokerLst.SymbolNo = DataIn.ReadInt32();
 				if (brokerLst.SymbolNo > 0) {
 					brokerLst.WPArt = DataIn.ReadShort();
 					brokerLst.BoerseNr = DataIn.ReadShort();
-					brokerLst.Symbol = DataIn.ReadString((int)CALNENOConstant.CALNENOPapertraderSymbolSize);
-					brokerLst.WKN = DataIn.ReadString((int)CALNENOConstant.WPKSize);
-					brokerLst.ISIN = DataIn.ReadString((int)CALNENOConstant.CALNENOPapertraderISINSize);
-					brokerLst.FullSymbol = DataIn.ReadString((int)CALNENOConstant.CALNENOPapertraderFullSymbolSize);
-					brokerLst.EDV = DataIn.ReadString((int)CALNENOConstant.EDVSize);
+					brokerLst.Symbol = DataIn.ReadString(CALNENOConstant.CALNENOPapertraderSymbolSize);
+					brokerLst.WKN = DataIn.ReadString(CALNENOConstant.WPKSize);
+					brokerLst.ISIN = DataIn.ReadString(CALNENOConstant.CALNENOPapertraderISINSize);
+					brokerLst.FullSymbol = DataIn.ReadString(CALNENOConstant.CALNENOPapertraderFullSymbolSize);
+					brokerLst.EDV = DataIn.ReadString(CALNENOConstant.EDVSize);
 					brokerLst.UPC = DataIn.ReadByte();
-					brokerLst.Name = DataIn.ReadString((int)CALNENOConstant.CALNENOPapertraderNameSize);
-					brokerLst.Waehrung = DataIn.ReadString((int)CALNENOConstant.WaehrungSize);
+					brokerLst.Name = DataIn.ReadString(CALNENOConstant.CALNENOPapertraderNameSize);
+					brokerLst.Waehrung = DataIn.ReadString(CALNENOConstant.WaehrungSize);
 					brokerLst.NKServer = DataIn.ReadByte();
 
 					DataIn.ReadChartData(ref chartdata);
-					for (int i = 0; i < (int)CALNENOConstant.CALNENOPapertraderChartDataLength; i++) {
+					for (int i = 0; i < CALNENOConstant.CALNENOPapertraderChartDataLength; i++) {
 						brokerLst.Kurse[i] = chartdata[i];
 					}
 

@@ -138,7 +138,7 @@ namespace GarteTia
 
         public CALNENOBrokerlist()
         {
-            this.Kurse = new byte[(int)CALNENOConstant.CALNENOPapertraderChartDataLength];
+            this.Kurse = new byte[CALNENOConstant.CALNENOPapertraderChartDataLength];
         }
     }
 
@@ -294,7 +294,7 @@ namespace GarteTia
 
         public CALNENOBrokerBestand()
         {
-            this.Kurse = new byte[(int)CALNENOConstant.CALNENOPapertraderChartDataLength];
+            this.Kurse = new byte[CALNENOConstant.CALNENOPapertraderChartDataLength];
         }
     }
 

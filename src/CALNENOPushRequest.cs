@@ -163,7 +163,7 @@ namespace GarteTia
 				if (DataIn.ReadRealtimeTick(out symbolId, out timeQuote, out q, out v) && timeQuote > 0)
 				{
 					CALNENOQuoteTick quoteTick = new CALNENOQuoteTick();
-					quoteTick.Time = serverDate.AddSeconds((double)timeQuote);
+					quoteTick.Time = serverDate.AddSeconds(timeQuote);
 					quoteTick.Quote = q;
 					quoteTick.Volume = v;
 
@@ -216,9 +216,9 @@ namespace GarteTia
 
 					CALNENOQuoteTick quoteTick = new CALNENOQuoteTick();
 					if ( lastDateTime == DateTime.MinValue)
-						quoteTick.Time = serverDate.AddSeconds((double)timeQuote);
+						quoteTick.Time = serverDate.AddSeconds(timeQuote);
 					else
-					   	quoteTick.Time = lastDateTime.AddSeconds((double)timeQuote);
+					   	quoteTick.Time = lastDateTime.AddSeconds(timeQuote);
 				
 					quoteTick.Quote = q;
 					quoteTick.Volume = v;
@@ -258,7 +258,7 @@ namespace GarteTia
 					CALNENOQuoteTick quoteTick = new CALNENOQuoteTick();
 					quoteTick.Quote = q;
 					quoteTick.Volume = v;
-				    quoteTick.Time = serverDate.AddSeconds((double)timeQuote);
+				    quoteTick.Time = serverDate.AddSeconds(timeQuote);
 
 					CALNENOQuoteTickMessage message = new CALNENOQuoteTickMessage();
 					message.SymbolNo = symbolId;
@@ -297,9 +297,9 @@ namespace GarteTia
 					CALNENOQuoteTick quoteTick = new CALNENOQuoteTick();
 					quoteTick.Quote = q;
 					if ( lastDateTime == DateTime.MinValue)
-						quoteTick.Time = serverDate.AddSeconds((double)timeQuote);
+						quoteTick.Time = serverDate.AddSeconds(timeQuote);
 					else
-						quoteTick.Time = lastDateTime.AddSeconds((double)timeQuote);
+						quoteTick.Time = lastDateTime.AddSeconds(timeQuote);
 					quoteTick.Volume = v;
 
 					CALNENOMarketDepthMessage message;
@@ -665,9 +665,9 @@ namespace GarteTia
 
 					CALNENOQuoteTick quoteTick = new CALNENOQuoteTick();
 					if ( lastDateTime == DateTime.MinValue)
-						quoteTick.Time = serverDate.AddSeconds((double)timeQuote);
+						quoteTick.Time = serverDate.AddSeconds(timeQuote);
 					else
-						quoteTick.Time = lastDateTime.AddSeconds((double)timeQuote);
+						quoteTick.Time = lastDateTime.AddSeconds(timeQuote);
 				
 					quoteTick.Quote = q;
 					quoteTick.Volume = v;
