@@ -36,7 +36,7 @@ namespace GarteTia
 			}
 			else
 			{
-				OpenRequest(CALNENORequests.Chart, 8);
+				OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadMarketDepth);
 				base.DataOut.WriteInt32Compress(symbolNo);
 				WriteData();
 				result = true;
@@ -54,8 +54,7 @@ namespace GarteTia
 			{
 				try
 				{
-					DateTime now = DateTime.Now;
-					DateTime date = now.Date;
+					DateTime date = DateTime.Now.Date;
 					trade = base.DataIn.ReadTick(date);
 					bid = base.DataIn.ReadTick(date);
 					ask = base.DataIn.ReadTick(date);
@@ -86,7 +85,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, 3);
+					OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadIntradayTickChart);
 					base.DataOut.WriteInt32Compress(symbolNo);
 					base.DataOut.WriteByte((byte)(enableBriefGeld ? 3 : 1));
 					base.DataOut.WriteByte(dayCount);
@@ -133,7 +132,7 @@ namespace GarteTia
 					default:
 						return false;
 					}
-					OpenRequest(CALNENORequests.Chart, 48);
+					OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadIntradayTickChartQuoteType);
 					base.DataOut.WriteInt32Compress(symbolNo);
 					base.DataOut.WriteByte(flags);
 					base.DataOut.WriteByte(dayCount);
@@ -163,7 +162,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, (byte)(enableWeekend ? 27u : 24u));
+					OpenRequest(CALNENORequests.Chart, (int)(enableWeekend ? CALNENOChartRequestCommands.LoadPeriodenChartEnableWeekend : CALNENOChartRequestCommands.LoadPeriodenChart));
 					base.DataOut.WriteInt32Compress(symbolNo);
 					base.DataOut.WriteInt32Compress(timeBase * 60);
 					dayCount = -dayCount;
@@ -191,7 +190,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, (byte)(enableWeekend ? 28u : 22u));
+					OpenRequest(CALNENORequests.Chart, (int)(enableWeekend ? CALNENOChartRequestCommands.LoadPeriodenChartDeltaEnableWeekend : CALNENOChartRequestCommands.LoadPeriodenChartDelta));
 					int lpDate = TPRLPDateTimeConverter.DateTime2LPDate(startDateTime);
 					int lpTime = TPRLPDateTimeConverter.DateTime2LPTime(startDateTime);
 					base.DataOut.WriteInt32(lpDate);
@@ -224,7 +223,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, (byte)(enableWeekend ? 47u : 46u));
+					OpenRequest(CALNENORequests.Chart, (int)(enableWeekend ? CALNENOChartRequestCommands.LoadIntradayChartBulkEnableWeekend : CALNENOChartRequestCommands.LoadIntradayChartBulk));
 					base.DataOut.WriteInt32Compress(symbolNo);
 					base.DataOut.WriteByte(1);
 					base.DataOut.WriteByte(2);
@@ -250,7 +249,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, 49);
+					OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadIntradayChartBulkQuoteType);
 					base.DataOut.WriteInt32Compress(symbolNo);
 					byte flags = 0;
 					switch (quoteType)
@@ -313,10 +312,9 @@ namespace GarteTia
 							tick.Quote = quote;
 							tick.Time = tickTime;
 							tick.Volume = volume;
-							CALNENOQuoteTick item = tick;
 							if (tickList != null)
 							{
-								tickList.Add(item);
+								tickList.Add(tick);
 							}
 						}
 					}
@@ -352,10 +350,9 @@ namespace GarteTia
 						tick.Quote = quote;
 						tick.Time = chartDate;
 						tick.Volume = volume;
-						CALNENOQuoteTick item = tick;
 						if (tickList != null)
 						{
-							tickList.Add(item);
+							tickList.Add(tick);
 						}
 					}
 				}
@@ -378,7 +375,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, 6);
+					OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadEoDChart);
 					base.DataOut.WriteInt32Compress(symbolNo);
 					base.DataOut.WriteInt32Compress(TPRLPDateTimeConverter.DateTime2LPDate(startDate));
 					base.DataOut.WriteInt32Compress(0);
@@ -421,7 +418,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, (byte)(enableWeekend ? 27u : 24u));
+					OpenRequest(CALNENORequests.Chart, (int)(enableWeekend ? CALNENOChartRequestCommands.LoadPeriodenChartEnableWeekend : CALNENOChartRequestCommands.LoadPeriodenChart));
 					base.DataOut.WriteInt32Compress(symbolNo);
 					base.DataOut.WriteInt32Compress(timeBase * 60);
 					base.DataOut.WriteInt32CompressSigned(candleCount);
@@ -511,16 +508,15 @@ namespace GarteTia
 							newCandle.Low = lastCandle.Low;
 							newCandle.Close = lastCandle.Close;
 							newCandle.Volume = lastCandle.Volume;
-							CALNENOCandle addedCandle = newCandle;
 							if (_eodRequest)
 							{
-								addedCandle.Time = TPRLPDateTimeConverter.LPDate2DateTime(timeValue);
-								candleChartData.Add(addedCandle);
+								newCandle.Time = TPRLPDateTimeConverter.LPDate2DateTime(timeValue);
+								candleChartData.Add(newCandle);
 							}
 							else
 							{
-								addedCandle.Time = day.AddSeconds(timeValue);
-								candleChartData.Add(addedCandle);
+								newCandle.Time = day.AddSeconds(timeValue);
+								candleChartData.Add(newCandle);
 							}
 						}
 					}
@@ -605,16 +601,15 @@ namespace GarteTia
 							newCandle.Low = lastCandle.Low;
 							newCandle.Close = lastCandle.Close;
 							newCandle.Volume = lastCandle.Volume;
-							CALNENOCandle addedCandle = newCandle;
 							if (_eodRequest)
 							{
-								addedCandle.Time = TPRLPDateTimeConverter.LPDate2DateTime(timeValue);
-								candleChartData.Add(addedCandle);
+								newCandle.Time = TPRLPDateTimeConverter.LPDate2DateTime(timeValue);
+								candleChartData.Add(newCandle);
 							}
 							else
 							{
-								addedCandle.Time = day.AddSeconds(timeValue);
-								candleChartData.Add(addedCandle);
+								newCandle.Time = day.AddSeconds(timeValue);
+								candleChartData.Add(newCandle);
 							}
 						}
 					}
@@ -704,10 +699,9 @@ namespace GarteTia
 								tick.Quote = quote;
 								tick.Time = chartDate;
 								tick.Volume = volume;
-								CALNENOQuoteTick item = tick;
 								if (tickList != null)
 								{
-									tickList.Add(item);
+									tickList.Add(tick);
 								}
 							}
 						}
@@ -767,10 +761,9 @@ namespace GarteTia
 							tick.Quote = quote;
 							tick.Time = chartDate;
 							tick.Volume = volume;
-							CALNENOQuoteTick item = tick;
 							if (tickList != null)
 							{
-								tickList.Add(item);
+								tickList.Add(tick);
 							}
 						}
 					}
@@ -824,10 +817,9 @@ namespace GarteTia
 							tick.Quote = quote;
 							tick.Time = chartDate;
 							tick.Volume = volume;
-							CALNENOQuoteTick item = tick;
 							if (tickList != null)
 							{
-								tickList.Add(item);
+								tickList.Add(tick);
 							}
 						}
 					}
@@ -860,7 +852,7 @@ namespace GarteTia
 					{
 						_bulkInfosEod.Add(bulkInfo.SymbolNo, bulkInfo);
 					}
-					OpenRequest(CALNENORequests.Chart, 4);
+					OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadEoDChartBulk);
 					base.DataOut.WriteInt32(bulkInfos.Count);
 					WriteData();
 					foreach (CALNENOEoDChartBulkRequestInfo requestInfo in bulkInfos)
@@ -908,7 +900,7 @@ namespace GarteTia
 					{
 						_bulkInfos.Add(bulkInfo.SymbolNo, bulkInfo);
 					}
-					OpenRequest(CALNENORequests.Chart, 57);
+					OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadPeriodenChartBulk);
 					base.DataOut.WriteInt32(bulkInfos.Count);
 					WriteData();
 					foreach (CALNENOCandleChartBulkRequestInfo requestInfo in bulkInfos)
@@ -1049,7 +1041,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, 88);
+					OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadOSBasisChartDatenBulk);
 					base.DataOut.WriteInt32(WPKBasis.Count);
 					WriteData();
 					foreach (string wpk in WPKBasis)
@@ -1073,7 +1065,7 @@ namespace GarteTia
 							CALNENOCandle lastCandle = new CALNENOCandle();
 							lastCandle.Close = (lastCandle.Low = (lastCandle.High = (lastCandle.Open = 0.0)));
 							lastCandle.Volume = 0L;
-							int value = 0;
+							int lpDate = 0;
 							while (ReadData())
 							{
 								while (base.DataIn.DataAvailable())
@@ -1083,7 +1075,7 @@ namespace GarteTia
 									double high = lastCandle.High;
 									double close = lastCandle.Close;
 									long volume = lastCandle.Volume;
-									while (base.DataIn.ReadCandle(ref value, ref open, ref high, ref low, ref close, ref volume))
+									while (base.DataIn.ReadCandle(ref lpDate, ref open, ref high, ref low, ref close, ref volume))
 									{
 										lastCandle.Open = open;
 										lastCandle.High = high;
@@ -1096,9 +1088,8 @@ namespace GarteTia
 										newCandle.Low = lastCandle.Low;
 										newCandle.Close = lastCandle.Close;
 										newCandle.Volume = lastCandle.Volume;
-										CALNENOCandle addedCandle = newCandle;
-										addedCandle.Time = TPRLPDateTimeConverter.LPDate2DateTime(value);
-										candleList.Add(addedCandle);
+										newCandle.Time = TPRLPDateTimeConverter.LPDate2DateTime(lpDate);
+										candleList.Add(newCandle);
 									}
 								}
 							}
@@ -1127,7 +1118,7 @@ namespace GarteTia
 			{
 				try
 				{
-					OpenRequest(CALNENORequests.Chart, 5);
+					OpenRequest(CALNENORequests.Chart, (int)CALNENOChartRequestCommands.LoadOSBasisChartDaten);
 					base.DataOut.WriteString(WPKBasis);
 					WriteData();
 					if (ReadData())
@@ -1138,7 +1129,7 @@ namespace GarteTia
 						CALNENOCandle lastCandle = new CALNENOCandle();
 						lastCandle.Close = (lastCandle.Low = (lastCandle.High = (lastCandle.Open = 0.0)));
 						lastCandle.Volume = 0L;
-						int value = 0;
+						int lpDate = 0;
 						while (ReadData())
 						{
 							while (base.DataIn.DataAvailable())
@@ -1148,7 +1139,7 @@ namespace GarteTia
 								double high = lastCandle.High;
 								double close = lastCandle.Close;
 								long volume = lastCandle.Volume;
-								while (base.DataIn.ReadCandle(ref value, ref open, ref high, ref low, ref close, ref volume))
+								while (base.DataIn.ReadCandle(ref lpDate, ref open, ref high, ref low, ref close, ref volume))
 								{
 									lastCandle.Open = open;
 									lastCandle.High = high;
@@ -1161,9 +1152,8 @@ namespace GarteTia
 									newCandle.Low = lastCandle.Low;
 									newCandle.Close = lastCandle.Close;
 									newCandle.Volume = lastCandle.Volume;
-									CALNENOCandle addedCandle = newCandle;
-									addedCandle.Time = TPRLPDateTimeConverter.LPDate2DateTime(value);
-									chartInfo.CandleChartData.Add(addedCandle);
+									newCandle.Time = TPRLPDateTimeConverter.LPDate2DateTime(lpDate);
+									chartInfo.CandleChartData.Add(newCandle);
 								}
 							}
 						}

@@ -72,9 +72,9 @@ internal class CALNENOUnderlyingAssetRequest : CALNENORequest
             {
                 returned = new CALNENOUnderlyingAsset();
                 returned.UnderlyingAssetType = _calnenoUnderlyingAssetType;
-                returned.BasisWPK = DataIn.ReadString(12);
-                returned.BasisUSAWPK = DataIn.ReadString(12);
-                returned.BasisName = DataIn.ReadString(51);
+                returned.BasisWPK = DataIn.ReadString(CALNENOConstant.WPKSize);
+                returned.BasisUSAWPK = DataIn.ReadString(CALNENOConstant.WPKSize);
+                returned.BasisName = DataIn.ReadString(CALNENOConstant.NameSize);
                 returned.Land = DataIn.ReadShort();
                 returned.dwFlagsOSEmittenten = DataIn.ReadUInt64();
                 returned.dwFlagsZertifikateEmittenten = DataIn.ReadUInt64();

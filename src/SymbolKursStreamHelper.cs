@@ -116,7 +116,7 @@ internal class SymbolKursStreamHelper
                 symbol.BondInterestRate = DataIn.ReadFloat();
             }
 
-            var PrevBid = new CALNENOQuoteTick(); // 11
+            var quoteTick = new CALNENOQuoteTick(); // 11
             var lpTime = 0;
             int lpDate = 0;
             if (DataIn.DataAvailable())
@@ -138,9 +138,9 @@ internal class SymbolKursStreamHelper
                 symbol.NextEarningDate = TPRLPDateTimeConverter.LPDate2DateTime(DataIn.ReadInt32());
 
                 //17
-                PrevBid.Quote = DataIn.ReadFloatSigned();
-                if (PrevBid.Quote < 0)
-                    PrevBid.Quote = 0;
+                quoteTick.Quote = DataIn.ReadFloatSigned();
+                if (quoteTick.Quote < 0)
+                    quoteTick.Quote = 0;
                 lpTime = DataIn.ReadInt32();
 
                 var blob = new Byte[2];
@@ -148,8 +148,8 @@ internal class SymbolKursStreamHelper
                 DataIn.ReadBlobData(blob, 0, ref blobsize);
             }
 
-            PrevBid.Time = TPRLPDateTimeConverter.LPTime2DateTime(lpTime);
-            symbol.PrevBid = PrevBid;
+            quoteTick.Time = TPRLPDateTimeConverter.LPTime2DateTime(lpTime);
+            symbol.PrevBid = quoteTick;
 
             #region // 25
             if (DataIn.DataAvailable())
@@ -163,71 +163,71 @@ internal class SymbolKursStreamHelper
                 //Prev_MT_Bid0
                 //Prev_Last_Trade
 
-                PrevBid.Volume = DataIn.ReadInt32();
+                quoteTick.Volume = DataIn.ReadInt32();
                 lpDate = DataIn.ReadInt32();
-                PrevBid.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
-                symbol.PrevBid = PrevBid;
+                quoteTick.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
+                symbol.PrevBid = quoteTick;
 
-                PrevBid.Quote = DataIn.ReadFloatSigned();
-                if (PrevBid.Quote < 0)
-                    PrevBid.Quote = 0;
+                quoteTick.Quote = DataIn.ReadFloatSigned();
+                if (quoteTick.Quote < 0)
+                    quoteTick.Quote = 0;
                 lpTime = DataIn.ReadInt32();
-                PrevBid.Volume = DataIn.ReadInt32();
+                quoteTick.Volume = DataIn.ReadInt32();
                 lpDate = DataIn.ReadInt32();
-                PrevBid.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
-                symbol.PrevAsk = PrevBid;
+                quoteTick.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
+                symbol.PrevAsk = quoteTick;
 
-                PrevBid.Quote = DataIn.ReadFloatSigned();
-                if (PrevBid.Quote < 0)
-                    PrevBid.Quote = 0;
+                quoteTick.Quote = DataIn.ReadFloatSigned();
+                if (quoteTick.Quote < 0)
+                    quoteTick.Quote = 0;
                 lpTime = DataIn.ReadInt32();
-                PrevBid.Volume = DataIn.ReadInt32();
+                quoteTick.Volume = DataIn.ReadInt32();
                 lpDate = DataIn.ReadInt32();
-                PrevBid.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
-                symbol.PrevOff_Market = PrevBid;
+                quoteTick.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
+                symbol.PrevOff_Market = quoteTick;
 
                 symbol.MTAccess = DataIn.ReadBool();
                 symbol.MTAvailable = DataIn.ReadBool();
 
-                PrevBid.Quote = DataIn.ReadFloatSigned();
-                if (PrevBid.Quote < 0)
-                    PrevBid.Quote = 0;
+                quoteTick.Quote = DataIn.ReadFloatSigned();
+                if (quoteTick.Quote < 0)
+                    quoteTick.Quote = 0;
                 lpTime = DataIn.ReadInt32();
-                PrevBid.Volume = DataIn.ReadInt32();
-                PrevBid.Time = TPRLPDateTimeConverter.LPTime2DateTime2(lpTime);
-                symbol.MT_Ask0 = PrevBid;
+                quoteTick.Volume = DataIn.ReadInt32();
+                quoteTick.Time = TPRLPDateTimeConverter.LPTime2DateTime2(lpTime);
+                symbol.MT_Ask0 = quoteTick;
                 
-                PrevBid.Quote = DataIn.ReadFloatSigned();
-                if (PrevBid.Quote < 0)
-                    PrevBid.Quote = 0;
+                quoteTick.Quote = DataIn.ReadFloatSigned();
+                if (quoteTick.Quote < 0)
+                    quoteTick.Quote = 0;
                 lpTime = DataIn.ReadInt32();
-                PrevBid.Volume = DataIn.ReadInt32();
-                PrevBid.Time = TPRLPDateTimeConverter.LPTime2DateTime2(lpTime);
-                symbol.MT_Bid0 = PrevBid;
+                quoteTick.Volume = DataIn.ReadInt32();
+                quoteTick.Time = TPRLPDateTimeConverter.LPTime2DateTime2(lpTime);
+                symbol.MT_Bid0 = quoteTick;
 
                 
-                PrevBid.Quote = DataIn.ReadFloatSigned();
-                if (PrevBid.Quote < 0)
-                    PrevBid.Quote = 0;
+                quoteTick.Quote = DataIn.ReadFloatSigned();
+                if (quoteTick.Quote < 0)
+                    quoteTick.Quote = 0;
                 lpTime = DataIn.ReadInt32();
-                PrevBid.Volume = DataIn.ReadInt32();
+                quoteTick.Volume = DataIn.ReadInt32();
                 lpDate = DataIn.ReadInt32();
-                PrevBid.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
-                symbol.PrevLastTrade = PrevBid;
+                quoteTick.Time = TPRLPDateTimeConverter.LPDateAndTime2DateTime(lpDate, lpTime);
+                symbol.PrevLastTrade = quoteTick;
 
                 #region // 26
                 // Prev Off Market (ohne Catch 26)
                 // Off Market (ohne Catch 26)
 
-                PrevBid.Quote = DataIn.ReadFloatSigned();
-                if (PrevBid.Quote < 0)
-                    PrevBid.Quote = 0;
+                quoteTick.Quote = DataIn.ReadFloatSigned();
+                if (quoteTick.Quote < 0)
+                    quoteTick.Quote = 0;
                 lpTime = DataIn.ReadInt32();
-                PrevBid.Volume = DataIn.ReadInt32();
+                quoteTick.Volume = DataIn.ReadInt32();
                 if (lpTime < 0)
                     lpTime = 0;
-                PrevBid.Time = symbol.LastActiveTickDate.AddSeconds(lpTime);
-                symbol.OffMarket = PrevBid;
+                quoteTick.Time = symbol.LastActiveTickDate.AddSeconds(lpTime);
+                symbol.OffMarket = quoteTick;
                 #endregion
                 #region // 27
                 // V1_Accept

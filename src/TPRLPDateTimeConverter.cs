@@ -5,7 +5,7 @@ namespace GarteTia
     internal class TPRLPDateTimeConverter
     {
         private const Int32 MagicDateValue = 693960;
-        private const Int64 MagicStartDayTicksValue = (Int64)599264352000000000;
+        private const Int64 MagicStartDayTicksValue = 599264352000000000;
         private const Int32 MaxExtDatumValue = 10000000;
         
         // -----------------------------------------------------------------
@@ -19,7 +19,7 @@ namespace GarteTia
         {
             if (lpTime < 0)
             lpTime = 0;
-            return DateTime.Today.AddSeconds((Double)lpTime);
+            return DateTime.Today.AddSeconds(lpTime);
         }
         
         // -----------------------------------------------------------------
@@ -40,15 +40,13 @@ namespace GarteTia
             DateTime datumDate = datum.Date;
             datumDate = new DateTime(datumDate.Ticks);
 
-            return datumDate.AddSeconds((Double)lpTime);
+            return datumDate.AddSeconds(lpTime);
         }
         
         // -----------------------------------------------------------------
         // DateTime from lp_date and lp_time
         public static DateTime LPDateAndTime2DateTime(Int64 lpDate, Int64 lpTime)
         {
-            DateTime dateTime;
-
             if ((lpDate > 0) && (lpDate < MaxExtDatumValue))
             {
                 var magicStartDay = new DateTime(MagicStartDayTicksValue);
@@ -58,11 +56,10 @@ namespace GarteTia
                     if (lpTime < 0)
                         lpTime = 0;
 
-                    return magicStartDay.AddSeconds((Double)((lpDate * 86400) + lpTime));
+                    return magicStartDay.AddSeconds((lpDate * 86400) + lpTime);
                 }
             }
-            dateTime = new DateTime();
-            return dateTime;
+            return new DateTime();
         }
         
         // -----------------------------------------------------------------
