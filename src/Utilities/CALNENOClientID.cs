@@ -1,6 +1,7 @@
 using System;
 using System.IO.MemoryMappedFiles;
 using System.Text;
+using System.Threading;
 
 namespace GarteTia.Utilities
 {
@@ -38,6 +39,8 @@ namespace GarteTia.Utilities
                 return; // keine benannten Maps (Linux): GUID aus BuildGUID bleibt
             }
             using MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor();
+            using Mutex mutex = new Mutex(false, CALNENOGlobalClientIDFileName + "Mutex");
+            mutex.WaitOne();
             var strData = CALNENOGuid.ToString("B");
 
             var readVal = new Byte[76];
@@ -51,10 +54,11 @@ namespace GarteTia.Utilities
                 var guidBytes = Encoding.Unicode.GetBytes(strData);
                 accessor.WriteArray(0, guidBytes, 0, guidBytes.Length);
             }
-            else
+            else if (Guid.TryParse(strValRead, out Guid sharedGuid))
             {
-                Guid.TryParse(strValRead, out CALNENOGuid);
+                CALNENOGuid = sharedGuid;
             }
+            mutex.ReleaseMutex();
         }
     }
 }
