@@ -1102,6 +1102,7 @@ namespace GarteTia
 				}
 				catch (Exception)
 				{
+					result = false;
 				}
 			}
 			return result;

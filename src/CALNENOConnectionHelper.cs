@@ -30,7 +30,8 @@ namespace GarteTia
 					foreach (IPAddress hAdd in host.AddressList)
 					{
 						backupAddressText = hAdd.ToString();
-						break;
+						if (servEndPoint.Address.Equals(hAdd))
+							break;
 					}
 				}
 			}

@@ -577,7 +577,7 @@ namespace GarteTia
 		// boolean
 		public bool ReadBool()
 		{
-			if (index > (dataStreamLen - 2))
+			if (index > (dataStreamLen - 1))
 				throw new TPRIOException("ReadBool");
 
 			return buffer[pBuffer + index++] == 1;

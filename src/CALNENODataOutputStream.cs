@@ -56,7 +56,7 @@ namespace GarteTia
 				stringToWrite = string.Empty;
 
 			int len = stringToWrite.Length;
-			if (index < dataStreamLen - (len + 1))
+			if (index <= dataStreamLen - (len + 1))
 			{
 				byte[] byteArray = encoding.GetBytes(stringToWrite);
 				for (int i = 0; i < len; i++)

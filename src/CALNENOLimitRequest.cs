@@ -39,14 +39,14 @@ namespace GarteTia
 
         public bool Load4SymbolList(List<int> symbolList, ref CALNENOAlertList limitList)
         {
-            bool success = false;
+            bool success = symbolList.Count > 0;
             this.OpenRequest(CALNENORequests.Limit, (int)CALNENOLimitRequestCommands.Load4Symbol, false);
             limitList = new CALNENOAlertList();
             foreach (int symbolNo in symbolList)
             {
                 this.DataOut.WriteInt32Compress(symbolNo);
                 this.WriteData();
-                success = this.FillLimitListWithServerResult(limitList);
+                success = this.FillLimitListWithServerResult(limitList) && success;
             }
             return success;
         }

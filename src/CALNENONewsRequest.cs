@@ -140,6 +140,7 @@ namespace GarteTia
                 }
                 catch (Exception)
                 {
+                    news = null;
                 }
             }
 

@@ -329,7 +329,7 @@ namespace GarteTia
         public float fGroesserBriefkurs;
         public float fSpreadMaxXProzent;
 
-        public uint ui64BoersenPlaetze;
+        public ulong ui64BoersenPlaetze;
         public ulong ul64Emittenten;
 
         public uint dwEDGClass;

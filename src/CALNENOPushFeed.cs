@@ -391,7 +391,10 @@ namespace GarteTia {
 							}
 							firstOnlineStatusMessage = true;
 
-							SubscribeSymbol(_SubscribedSymbols.Keys.ToList());
+							Monitor.Enter(_SubscribedSymbols);
+							List<int> subscribedSymbols = _SubscribedSymbols.Keys.ToList();
+							Monitor.Exit(_SubscribedSymbols);
+							SubscribeSymbol(subscribedSymbols);
 						}
 
 						DateTime returnTime = DateTime.MinValue;

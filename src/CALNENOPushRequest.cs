@@ -20,7 +20,7 @@ namespace GarteTia
 
         public byte SystemVersion { get; set; }
 		public string Status { get; set; }
-		public bool Connected { get { return _socket.Connected; } }
+		public bool Connected { get { return _socket != null && _socket.Connected; } }
 
         public CALNENOPushRequest(IPEndPoint servEndPoint)
         {

@@ -197,7 +197,7 @@ namespace GarteTia
                 }
 
                 if (_WatchDogTimer != null)
-                    _WatchDogTimer.Enabled = false;
+                    _WatchDogTimer.Dispose();
                 _watchDogRun = true;
                 _WatchDogTimer = new System.Timers.Timer(15000);
                 _WatchDogTimer.Elapsed += WatchDogTimer_Elapsed;
@@ -208,7 +208,7 @@ namespace GarteTia
             return SessionInfo.Valid;
         }
 
-        private static System.Timers.Timer _WatchDogTimer;
+        private System.Timers.Timer _WatchDogTimer;
         private void WatchDogTimer_Elapsed(Object sender, ElapsedEventArgs e)
         {
             if (_watchDogRun)
@@ -232,6 +232,9 @@ namespace GarteTia
             }
             //== beende Watch-Dog-Thread ==
             _watchDogRun = false;
+            if (_WatchDogTimer != null)
+                _WatchDogTimer.Dispose();
+            _WatchDogTimer = null;
             if (_watchDogThread != null)
             {
                 if (_watchDogThread.ThreadState == ThreadState.Running)
@@ -1040,6 +1043,7 @@ namespace GarteTia
                 int RequestedDaysTmp = (DateTime.Now.Date - startDate.Date).Days + 1;
                 if (RequestedDaysTmp <= 0) RequestedDaysTmp = 1;
                 if ((RequestedDays > 0) && (RequestedDays < RequestedDaysTmp)) RequestedDaysTmp = RequestedDays;   //  (RequestedDays ist wichtiger)
+                if (RequestedDaysTmp > byte.MaxValue) RequestedDaysTmp = byte.MaxValue;
 
                 if (chartLoader.BeginIntradayTickChartLoadDays(symbolNo, (byte)RequestedDaysTmp, true))
                 {
@@ -1085,6 +1089,7 @@ namespace GarteTia
                 int RequestedDaysTmp = (DateTime.Now.Date - startDate.Date).Days + 1;
                 if (RequestedDaysTmp <= 0) RequestedDaysTmp = 1;
                 if ((RequestedDays > 0) && (RequestedDays < RequestedDaysTmp)) RequestedDaysTmp = RequestedDays;   //  (RequestedDays ist wichtiger)
+                if (RequestedDaysTmp > byte.MaxValue) RequestedDaysTmp = byte.MaxValue;
 
                 if (chartLoader.BeginIntradayTickChartLoadDays(symbolNo, (byte)RequestedDaysTmp, true))
                 {

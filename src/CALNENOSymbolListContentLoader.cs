@@ -264,7 +264,7 @@ namespace GarteTia
                         }
                         else
                         {
-                            matrixEntry.TabLBL = string.Format("{0}", mname, matrixEntry.SYM);
+                            matrixEntry.TabLBL = string.Format("{0}", matrixEntry.SYM);
                         }
                     }
                     for (int wt = 0; wt < warrents.Count; wt++)

@@ -757,10 +757,10 @@ namespace GarteTia
             OpenRequest(CALNENORequests.WPSuche, 200, false);
 
             //----------Eingabe umkopieren---------------------
-            FileStream fsinput = File.Open("input.dat", FileMode.Open, FileAccess.Read);
+            using FileStream fsinput = File.Open("input.dat", FileMode.Open, FileAccess.Read);
             BinaryReader brinput = new BinaryReader(fsinput);
 
-            FileStream fsoutput = File.Open("output.dat", FileMode.Create, FileAccess.Write);
+            using FileStream fsoutput = File.Open("output.dat", FileMode.Create, FileAccess.Write);
             BinaryWriter bwoutput = new BinaryWriter(fsoutput);
 
             Byte[] oibuffer = new Byte[fsinput.Length];

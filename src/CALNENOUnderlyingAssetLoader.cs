@@ -21,6 +21,7 @@ namespace GarteTia
 		/// <returns>Erfolgswert</returns>
 		public bool BeginLoadUnderlyingAssets()
 		{
+			_isEurexActive = false;
 			return _request.BeginLoadUnderlyingAssets(CALNENOUnderlyingAssetTypes.Derivates);
 		}
 

@@ -92,7 +92,7 @@ internal class CALNENOUserObjectsRequest : CALNENORequest
                     {
                         if (!ReadData())
                         {
-                            break;
+                            return null;
                         }
                         int length = 0;
                         DataIn.ReadBlobData(userObject.Data, offset, ref length);

@@ -318,9 +318,9 @@ namespace GarteTia
                             while (firstspace < val.Length && val[firstspace] == ' ')
                                 firstspace++;
 
-                            if (firstspace < val.Length - 1)
+                            if (firstspace < val.Length)
                             {
-                                exchange.Contraction = val.Substring(0, firstspace - 1);
+                                exchange.Contraction = val.Substring(0, val.IndexOf(' '));
                                 exchange.Name = val.Substring(firstspace);
                             }
                         }

@@ -18,6 +18,7 @@ public static class TimespanExtensions
     {
         var dayCount = 1;
         var baseDate = DateTime.Today;
+        var firstDate = DateTime.MinValue;
         switch (timespan.TimespanType)
         {
             case TimespanTypes.All:
@@ -27,9 +28,11 @@ public static class TimespanExtensions
                 dayCount = timespan.Value;
                 break;
             case TimespanTypes.Months:
+                firstDate = baseDate.AddMonths(-timespan.Value);
                 dayCount = (int) baseDate.Subtract(baseDate.AddMonths(-timespan.Value)).TotalDays;
                 break;
             case TimespanTypes.Years:
+                firstDate = baseDate.AddYears(-timespan.Value);
                 dayCount = (int) baseDate.Subtract(baseDate.AddYears(-timespan.Value)).TotalDays;
                 break;
             case TimespanTypes.Latest:
@@ -39,7 +42,7 @@ public static class TimespanExtensions
 
         var days = new List<DateTime>();
         var c = 0;
-        while (c < dayCount)
+        while (c < dayCount && baseDate > firstDate)
         {
             if (baseDate.IsStockMarketDay())
             {

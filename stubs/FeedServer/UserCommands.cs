@@ -77,12 +77,13 @@ namespace FeedServer
 				.WriteBool(user.UseEMail).WriteBool(user.UseSMS));
 		}
 
-		/// <summary>The lists in the order that CALNENOUserRequest.LoadSystemLists reads them.</summary>
+		/// <summary>The lists in the order that CALNENOUserRequest.LoadSystemLists reads them; an exchange is named by its
+		/// short form, padded to four characters, and its name.</summary>
 		private static void ServeSystemLists(Connection c)
 		{
 			c.SendList(Store.List("securitytypes"), (w, e) => w.WriteShort((short)e.Id).WriteString(e.Name));
 			c.SendList(Store.List("countries"), (w, e) => w.WriteShort((short)e.Id).WriteString(e.Name));
-			c.SendList(Store.List("exchanges"), (w, e) => w.WriteShort((short)e.Id).WriteString(e.Fields[3] + " " + e.Name).WriteBool(e.Fields[4] == "1"));
+			c.SendList(Store.List("exchanges"), (w, e) => w.WriteShort((short)e.Id).WriteString(e.Fields[3].PadRight(4) + " " + e.Name).WriteBool(e.Fields[4] == "1"));
 			c.SendList(Store.List("issuers"), (w, e) => w.WriteInt32((int)e.Id).WriteUInt64(ulong.Parse(e.Fields[3])).WriteString(e.Name));
 			c.SendList(Store.List("newssubscriptions"), (w, e) => w.WriteUInt64(Bit(e.Id)).WriteString(e.Name));
 			c.SendList(Store.List("newscategories"), (w, e) => w.WriteUInt64(Bit(e.Id)).WriteString(e.Name));

@@ -138,6 +138,11 @@ namespace GarteTia.Tests
 			AssertTicks(Ticks(1, 'A', Day2, Day3.AddDays(1)), asks);
 			AssertTicks(Ticks(1, 'B', Day2, Day3.AddDays(1)), bids);
 
+			// more days than a byte holds: as many as it holds, from the start date on
+			DateTime longAgo = Day2.AddDays(-300);
+			Assert.True(connection.GetIntradayChart(1, longAgo, out trades, out asks, out bids));
+			AssertTicks(Ticks(1, 'T', longAgo, DateTime.MaxValue), trades);
+
 			Assert.True(connection.GetIntradayChart(2, new[] { Day3, Day1 }, out trades, out asks, out bids));
 			AssertTicks(Ticks(2, 'T', Day3, Day3.AddDays(1)).Concat(Ticks(2, 'T', Day1, Day2)).ToList(), trades);
 			AssertTicks(Ticks(2, 'A', Day3, Day3.AddDays(1)).Concat(Ticks(2, 'A', Day1, Day2)).ToList(), asks);

@@ -36,6 +36,11 @@ namespace GarteTia.Tests
 			Assert.Equal(dates.OrderByDescending(d => d), dates);
 			Assert.Equal(dates.Length, dates.Distinct().Count());
 			Assert.Single(new Timespan(TimespanTypes.Latest, 0).ToDates());
+
+			// a month holds its stock-market days, not as many as it has calendar days
+			dates = new Timespan(TimespanTypes.Months, 1).ToDates();
+			Assert.All(dates, d => Assert.True(d > DateTime.Today.AddMonths(-1)));
+			Assert.InRange(dates.Length, 20, 23);
 		}
 
 		[Fact]

@@ -55,6 +55,23 @@ namespace GarteTia.Tests
 		}
 
 		[Fact]
+		public void AStringAndABoolEndingExactlyAtTheBlocksEndFit()
+		{
+			var dataOut = new CALNENODataOutputStream();
+			while (dataOut.BytesAvailable() > 7)
+				dataOut.WriteByte(7);
+			Assert.True(dataOut.WriteString("Xetra"));
+			Assert.True(dataOut.WriteBool(true));
+			Assert.Equal(0, dataOut.BytesAvailable());
+
+			CALNENODataInputStream dataIn = Received(dataOut);
+			while (dataIn.Index < dataIn.Buffer.Length - 7)
+				dataIn.ReadByte();
+			Assert.Equal("Xetra", dataIn.ReadString(CALNENOConstant.NameSize));
+			Assert.True(dataIn.ReadBool());
+		}
+
+		[Fact]
 		public void FloatsAndDoublesRoundTripAndALoneByte128ReadsAsZero()
 		{
 			var dataOut = new CALNENODataOutputStream();
