@@ -29,11 +29,11 @@ public static class TimespanExtensions
                 break;
             case TimespanTypes.Months:
                 firstDate = baseDate.AddMonths(-timespan.Value);
-                dayCount = (int) baseDate.Subtract(baseDate.AddMonths(-timespan.Value)).TotalDays;
+                dayCount = (int) baseDate.Subtract(firstDate).TotalDays;
                 break;
             case TimespanTypes.Years:
                 firstDate = baseDate.AddYears(-timespan.Value);
-                dayCount = (int) baseDate.Subtract(baseDate.AddYears(-timespan.Value)).TotalDays;
+                dayCount = (int) baseDate.Subtract(firstDate).TotalDays;
                 break;
             case TimespanTypes.Latest:
                 dayCount = 1;
